@@ -1,0 +1,14 @@
+// The start: Unity's part and no more. It creates the scene's objects and runs frames; what the
+// game does in them, and what it prints, is the game's own.
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        int frames = args.Length > 0 ? int.Parse(args[0]) : 60;
+        new GameObject("GameManager").AddComponent<GameManager>();
+        Host.RunFrames(frames, 1f / 30f);
+        return 0;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The debug log's channels.
+/// </summary>
+public static class LogLibraryDefinitions
+{
+    public const string Debug_Audio = "Audio";
+}

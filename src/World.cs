@@ -1,0 +1,6 @@
+/// <summary>
+/// The game's world.
+/// </summary>
+public class World
+{
+}
