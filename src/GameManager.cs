@@ -23,5 +23,6 @@ public class GameManager : MonoBehaviour
 
     private void Update()
     {
+        OcclusionManager.Update();
     }
 }

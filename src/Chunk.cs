@@ -1,0 +1,46 @@
+/// <summary>
+/// A column of the world, 16 by 16 blocks wide and 256 high, with the terrain's height in each of
+/// its block columns.
+/// </summary>
+public class Chunk : IChunk
+{
+    public const int SIZE = 16;
+
+    private readonly int chunkX;
+    private readonly int chunkZ;
+    private readonly byte[] heights = new byte[SIZE * SIZE];
+
+    public Chunk(int _chunkX, int _chunkZ)
+    {
+        chunkX = _chunkX;
+        chunkZ = _chunkZ;
+    }
+
+    public int X
+    {
+        get { return chunkX; }
+    }
+
+    public int Z
+    {
+        get { return chunkZ; }
+    }
+
+    public Vector3i GetWorldPos()
+    {
+        return new Vector3i(chunkX * SIZE, 0, chunkZ * SIZE);
+    }
+
+    /// <summary>
+    /// The terrain's height at a block column given in the chunk's own coordinates.
+    /// </summary>
+    public byte GetHeight(int _x, int _z)
+    {
+        return heights[_x + _z * SIZE];
+    }
+
+    public void SetHeight(int _x, int _z, byte _height)
+    {
+        heights[_x + _z * SIZE] = _height;
+    }
+}

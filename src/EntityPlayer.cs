@@ -1,0 +1,6 @@
+/// <summary>
+/// A player.
+/// </summary>
+public class EntityPlayer : EntityAlive
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The player of this client.
+/// </summary>
+public class EntityPlayerLocal : EntityPlayer
+{
+}
