@@ -8,6 +8,7 @@ public static class Program
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 60;
         new GameObject("GameManager").AddComponent<GameManager>();
+        new GameObject("OptionsControls").AddComponent<NGuiWdwOptionsControls>();
         Host.RunFrames(frames, 1f / 30f);
         return 0;
     }

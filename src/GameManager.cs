@@ -19,10 +19,12 @@ public class GameManager : MonoBehaviour
     {
         Instance = this;
         this.World = new World();
+        CustomInputs inputs = CustomInputs.Instance;
     }
 
     private void Update()
     {
+        CustomInputs.Instance.MyUpdate();
         OcclusionManager.Update();
     }
 }

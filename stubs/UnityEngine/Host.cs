@@ -34,10 +34,12 @@ namespace UnityEngine
                 RunFrame(deltaTime);
         }
 
-        /// <summary>Destroys every object of the scene and sets the clock back to 0.</summary>
+        /// <summary>Destroys every object of the scene, lets go of all input and sets the clock back to 0.</summary>
         public static void ResetScene()
         {
             GameObject.ClearScene();
+            Input.Clear();
+            Event.current = null;
             Time.time = 0f;
             Time.deltaTime = 0f;
             Time.frameCount = 0;
