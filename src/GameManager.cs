@@ -20,6 +20,7 @@ public class GameManager : MonoBehaviour
         Instance = this;
         this.World = new World();
         CustomInputs inputs = CustomInputs.Instance;
+        new AudioManager.AudioClipManager();
     }
 
     private void Update()

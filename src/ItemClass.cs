@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Xml.Linq;
+
+/// <summary>
+/// A class of items, from the game's item config, Data/Config/items.xml beside the build.
+/// </summary>
+public class ItemClass
+{
+    private static Dictionary<int, ItemClass> list;
+
+    public int Id;
+    public string Name;
+    private readonly Dictionary<string, float> attributes = new Dictionary<string, float>();
+
+    /// <summary>
+    /// The item class of that id, or null where there is none.
+    /// </summary>
+    public static ItemClass GetForId(int _id)
+    {
+        if (list == null)
+        {
+            load();
+        }
+        ItemClass itemClass;
+        list.TryGetValue(_id, out itemClass);
+        return itemClass;
+    }
+
+    /// <summary>
+    /// The value of the attribute of that name, 0 where the class has none.
+    /// </summary>
+    public float GetAttribute(string _name)
+    {
+        float value;
+        attributes.TryGetValue(_name, out value);
+        return value;
+    }
+
+    private static void load()
+    {
+        list = new Dictionary<int, ItemClass>();
+        foreach (XElement item in XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Data", "Config", "items.xml")).Root.Elements("item"))
+        {
+            ItemClass itemClass = new ItemClass();
+            itemClass.Id = (int)item.Attribute("id");
+            itemClass.Name = (string)item.Attribute("name");
+            foreach (XElement attribute in item.Elements("attribute"))
+            {
+                itemClass.attributes[(string)attribute.Attribute("name")] = float.Parse((string)attribute.Attribute("value"), CultureInfo.InvariantCulture);
+            }
+            list[itemClass.Id] = itemClass;
+        }
+    }
+}

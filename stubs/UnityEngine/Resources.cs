@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine's Resources: assets by path from Data/Resources beside the build
+// output. A .wav file gives an AudioClip; an unknown path gives null.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public sealed class Resources
+    {
+        public static string Root
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "Data", "Resources"); }
+        }
+
+        public static Object Load(string path)
+        {
+            string file = Find(path);
+            if (file == null)
+                return null;
+            string name = Path.GetFileName(path);
+            switch (Path.GetExtension(file).ToLowerInvariant())
+            {
+                case ".wav":
+                    return AudioClip.FromWav(name, File.ReadAllBytes(file));
+                default:
+                    return null;
+            }
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object asset = Load(path);
+            return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+        }
+
+        /// <summary>The file of that path, whatever its extension, or null.</summary>
+        private static string Find(string path)
+        {
+            string folder = Path.GetDirectoryName(Path.Combine(Root, path));
+            if (!Directory.Exists(folder))
+                return null;
+            string name = Path.GetFileName(path);
+            foreach (string file in Directory.GetFiles(folder))
+            {
+                if (Path.GetFileNameWithoutExtension(file) == name)
+                    return file;
+            }
+            return null;
+        }
+    }
+}
