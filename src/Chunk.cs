@@ -6,6 +6,11 @@ public class Chunk : IChunk
 {
     public const int SIZE = 16;
 
+    public enum LIGHT_TYPE
+    {
+        SUN
+    }
+
     private readonly int chunkX;
     private readonly int chunkZ;
     private readonly byte[] heights = new byte[SIZE * SIZE];
@@ -37,6 +42,15 @@ public class Chunk : IChunk
     public byte GetHeight(int _x, int _z)
     {
         return heights[_x + _z * SIZE];
+    }
+
+    /// <summary>
+    /// The light at a block given in world coordinates: the sun's full light (15) above the
+    /// terrain, none at or below it.
+    /// </summary>
+    public byte GetLight(int _x, int _y, int _z, LIGHT_TYPE _type)
+    {
+        return (byte)(_y > GetHeight(_x & (SIZE - 1), _z & (SIZE - 1)) ? 15 : 0);
     }
 
     public void SetHeight(int _x, int _z, byte _height)

@@ -4,6 +4,7 @@
 public class EntityAlive : Entity
 {
     public int Health = 100;
+    public bool IsCrouching;
 
     public bool IsDead()
     {

@@ -15,17 +15,32 @@ public class GameManager : MonoBehaviour
 
     public World World;
 
+    /// <summary>
+    /// The sound view of the local player.
+    /// </summary>
+    public AudioManager.AudioManagerClientView AudioView;
+
     private void Awake()
     {
         Instance = this;
         this.World = new World();
         CustomInputs inputs = CustomInputs.Instance;
         new AudioManager.AudioClipManager();
+        AudioManager.AudioManager.Init();
+        this.spawnLocalPlayer();
+    }
+
+    private void spawnLocalPlayer()
+    {
+        EntityPlayerLocal player = new GameObject("Player").AddComponent<EntityPlayerLocal>();
+        this.World.SpawnEntityInWorld(player);
+        this.AudioView = new AudioManager.AudioManagerClientViewLocal(player, this.World);
     }
 
     private void Update()
     {
         CustomInputs.Instance.MyUpdate();
         OcclusionManager.Update();
+        AudioManager.AudioManager.Update();
     }
 }

@@ -4,4 +4,6 @@
 public interface IChunk
 {
     Vector3i GetWorldPos();
+
+    byte GetLight(int _x, int _y, int _z, Chunk.LIGHT_TYPE _type);
 }

@@ -8,6 +8,15 @@ public class World
 {
     private readonly Dictionary<Vector3i, Chunk> chunks = new Dictionary<Vector3i, Chunk>();
     private readonly List<Entity> entities = new List<Entity>();
+    private int lastEntityId;
+
+    /// <summary>
+    /// The block that holds the point.
+    /// </summary>
+    public static Vector3i worldToBlockPos(Vector3 _pos)
+    {
+        return new Vector3i(_pos);
+    }
 
     public void AddChunk(Chunk _chunk)
     {
@@ -42,8 +51,12 @@ public class World
         return chunk;
     }
 
+    /// <summary>
+    /// The entity joins the world under the next free id.
+    /// </summary>
     public void SpawnEntityInWorld(Entity _entity)
     {
+        _entity.entityId = ++lastEntityId;
         entities.Add(_entity);
     }
 

@@ -54,8 +54,6 @@ public class OcclusionManagerTests
     public void LayersThatAreAddedRemovedAndResetStayRendered()
     {
         new GameObject("GameManager").AddComponent<GameManager>();
-        GameObject player = new GameObject("Player");
-        GameManager.Instance.World.SpawnEntityInWorld(player.AddComponent<EntityPlayerLocal>());
         GameObject camera = new GameObject("Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();
         ChunkGameObjectLayer layer = new ChunkGameObjectLayer(new GameObject("Layer"));
@@ -80,6 +78,7 @@ public class OcclusionManagerTests
         Assert.False(Armed());
 
         new GameObject("GameManager").AddComponent<GameManager>();
+        GameManager.Instance.World = new World();
         OcclusionManager.Update();
         Assert.False(Armed());
 

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Resources: assets by path from Data/Resources beside the build
-// output. A .wav file gives an AudioClip; an unknown path gives null.
+// output. A .wav file gives an AudioClip; a .prefab file, a GameObject (not in the scene) with the
+// components that the file names, one type name a line; an unknown path gives null.
 using System;
 using System.IO;
 
@@ -22,6 +23,8 @@ namespace UnityEngine
             {
                 case ".wav":
                     return AudioClip.FromWav(name, File.ReadAllBytes(file));
+                case ".prefab":
+                    return LoadPrefab(name, File.ReadAllLines(file));
                 default:
                     return null;
             }
@@ -40,6 +43,35 @@ namespace UnityEngine
 
         public static void UnloadAsset(Object assetToUnload)
         {
+        }
+
+        private static GameObject LoadPrefab(string name, string[] componentTypes)
+        {
+            GameObject prefab = new GameObject(name, false);
+            foreach (string line in componentTypes)
+            {
+                string typeName = line.Trim();
+                if (typeName.Length == 0)
+                    continue;
+                Type type = FindType(typeName);
+                if (type == null)
+                    throw new InvalidOperationException("Prefab " + name + " names an unknown component " + typeName);
+                Component component = (Component)Activator.CreateInstance(type, true);
+                component.gameObject = prefab;
+                prefab.components.Add(component);
+            }
+            return prefab;
+        }
+
+        private static Type FindType(string typeName)
+        {
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(typeName);
+                if (type != null)
+                    return type;
+            }
+            return null;
         }
 
         /// <summary>The file of that path, whatever its extension, or null.</summary>
