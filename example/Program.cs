@@ -7,6 +7,10 @@ public static class Program
     public static int Main(string[] args)
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 60;
+        new GameObject("UMAGenerator").AddComponent<UMA.UMAGenerator>();
+        new GameObject("SlotLibrary").AddComponent<UMA.SlotLibrary>();
+        new GameObject("OverlayLibrary").AddComponent<UMA.OverlayLibrary>();
+        new GameObject("RaceLibrary").AddComponent<UMA.RaceLibrary>();
         new GameObject("GameManager").AddComponent<GameManager>();
         new GameObject("OptionsControls").AddComponent<NGuiWdwOptionsControls>();
         Host.RunFrames(frames, 1f / 30f);

@@ -30,10 +30,18 @@ public class GameManager : MonoBehaviour
         this.spawnLocalPlayer();
     }
 
+    /// <summary>
+    /// The local player: its entity with the local profile, and its avatar under its "Player" child.
+    /// </summary>
     private void spawnLocalPlayer()
     {
-        EntityPlayerLocal player = new GameObject("Player").AddComponent<EntityPlayerLocal>();
+        GameObject playerObject = new GameObject("LocalPlayer");
+        new GameObject("Player").transform.parent = playerObject.transform;
+        EntityPlayerLocal player = playerObject.AddComponent<EntityPlayerLocal>();
+        player.playerProfile = PlayerProfile.LoadLocalProfile();
+        player.entityClass = EntityClass.FromString(player.playerProfile.IsMale ? "playerMale" : "playerFemale");
         this.World.SpawnEntityInWorld(player);
+        playerObject.AddComponent<EModelUMA>().Init(this.World, player);
         this.AudioView = new AudioManager.AudioManagerClientViewLocal(player, this.World);
     }
 

@@ -13,6 +13,7 @@ public class ItemClass
 
     public int Id;
     public string Name;
+    public UMASlot UmaSlotData;
     private readonly Dictionary<string, float> attributes = new Dictionary<string, float>();
 
     /// <summary>

@@ -9,8 +9,7 @@ public class AudioManagerTests
 
     public AudioManagerTests()
     {
-        Host.ResetScene();
-        new GameObject("GameManager").AddComponent<GameManager>();
+        GameScene.Start();
     }
 
     private static EntityAlive Spawn(Vector3 position)

@@ -9,9 +9,8 @@ public class CustomInputsTests
 
     public CustomInputsTests()
     {
-        Host.ResetScene();
         GamePrefs.SetBool(EnumGamePrefs.OptionsAllowController, false);
-        new GameObject("GameManager").AddComponent<GameManager>();
+        GameScene.Start();
         window = new GameObject("Controls").AddComponent<NGuiWdwOptionsControls>();
         inputs.ResetToDefaults();
         inputs.allowDuplicates = false;

@@ -53,7 +53,7 @@ public class OcclusionManagerTests
     [Fact]
     public void LayersThatAreAddedRemovedAndResetStayRendered()
     {
-        new GameObject("GameManager").AddComponent<GameManager>();
+        GameScene.Start();
         GameObject camera = new GameObject("Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();
         ChunkGameObjectLayer layer = new ChunkGameObjectLayer(new GameObject("Layer"));
@@ -77,7 +77,7 @@ public class OcclusionManagerTests
         OcclusionManager.Update();
         Assert.False(Armed());
 
-        new GameObject("GameManager").AddComponent<GameManager>();
+        GameScene.Start();
         GameManager.Instance.World = new World();
         OcclusionManager.Update();
         Assert.False(Armed());

@@ -5,6 +5,13 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
 
+        /// <summary>A component's name is its GameObject's.</summary>
+        public override string name
+        {
+            get { return this.gameObject.name; }
+            set { this.gameObject.name = value; }
+        }
+
         public Transform transform
         {
             get { return this.gameObject.transform; }

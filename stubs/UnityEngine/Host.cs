@@ -34,6 +34,19 @@ namespace UnityEngine
                 RunFrame(deltaTime);
         }
 
+        /// <summary>The application gains or loses focus: each behaviour of the scene is told, as Unity does.</summary>
+        public static void SetApplicationFocus(bool focus)
+        {
+            foreach (GameObject go in GameObject.Live())
+            {
+                foreach (Component c in new List<Component>(go.components))
+                {
+                    if (c is MonoBehaviour b && !b.destroyed)
+                        SendMessage(b, "OnApplicationFocus", focus);
+                }
+            }
+        }
+
         /// <summary>Destroys every object of the scene, lets go of all input and sets the clock back to 0.</summary>
         public static void ResetScene()
         {

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Resources: assets by path from Data/Resources beside the build
 // output. A .wav file gives an AudioClip; a .prefab file, a GameObject (not in the scene) with the
-// components that the file names, one type name a line; an unknown path gives null.
+// components that the file names, one type name a line; a .asset file, a placeholder asset of the
+// type it names; an unknown path gives null.
 using System;
 using System.IO;
 
@@ -25,6 +26,8 @@ namespace UnityEngine
                     return AudioClip.FromWav(name, File.ReadAllBytes(file));
                 case ".prefab":
                     return LoadPrefab(name, File.ReadAllLines(file));
+                case ".asset":
+                    return LoadAsset(name, File.ReadAllText(file).Trim());
                 default:
                     return null;
             }
@@ -61,6 +64,17 @@ namespace UnityEngine
                 prefab.components.Add(component);
             }
             return prefab;
+        }
+
+        /// <summary>A placeholder asset: the file names the asset's type.</summary>
+        private static Object LoadAsset(string name, string typeName)
+        {
+            Type type = FindType(typeName);
+            if (type == null)
+                throw new InvalidOperationException("Asset " + name + " names an unknown type " + typeName);
+            Object asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
         }
 
         private static Type FindType(string typeName)
