@@ -301,6 +301,7 @@ public class EModelUMA : EModelPlayer
 
     protected void DefineSlots(EntityClass _ec)
     {
+        this.DefineBaseSlots(_ec);
         this.BuildUMA();
     }
 
@@ -616,7 +617,7 @@ public class EModelUMA : EModelPlayer
                 {
                     overlay.SetColor(0, (Color32)this.eyeColor);
                     if (this.baseSlots.ContainsKey(index8))
-                        this.baseSlots[index8].overlayColors[0] = this.eyeColor;
+                        this.baseSlots[index8].overlayColors[1] = this.eyeColor;
                 }
             }
             SlotData slot3 = this.umaData.umaRecipe.GetSlot(index4);

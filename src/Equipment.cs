@@ -15,6 +15,14 @@ public class Equipment
         }
     }
 
+    /// <summary>
+    /// Puts the item into the slot; an empty item empties it.
+    /// </summary>
+    public void SetSlotItem(int _slot, ItemValue _item)
+    {
+        items[_slot] = _item;
+    }
+
     public ItemValue[] GetItems()
     {
         return items;

@@ -40,6 +40,27 @@ public class ItemClass
         return value;
     }
 
+    private static UMASlot readUmaSlot(XElement _uma)
+    {
+        UMASlot slot = new UMASlot();
+        slot.Name = (string)_uma.Attribute("slot");
+        slot.Index = (int)_uma.Attribute("index");
+        slot.EquipmentSlot = (XMLData.Item.EnumEquipmentSlot)Enum.Parse(typeof(XMLData.Item.EnumEquipmentSlot), (string)_uma.Attribute("equipSlot"));
+        slot.ShowAltHair = (bool?)_uma.Attribute("showAltHair") ?? false;
+        foreach (XElement overlay in _uma.Elements("overlay"))
+        {
+            slot.Textures.Add((string)overlay.Attribute("name"));
+            slot.Colors.Add((string)overlay.Attribute("color"));
+        }
+        foreach (XElement mask in _uma.Elements("mask"))
+        {
+            UMASlot.Mask m = new UMASlot.Mask();
+            m.Index = (int)mask.Attribute("index");
+            slot.Masks.Add(m);
+        }
+        return slot;
+    }
+
     private static void load()
     {
         list = new Dictionary<int, ItemClass>();
@@ -51,6 +72,11 @@ public class ItemClass
             foreach (XElement attribute in item.Elements("attribute"))
             {
                 itemClass.attributes[(string)attribute.Attribute("name")] = float.Parse((string)attribute.Attribute("value"), CultureInfo.InvariantCulture);
+            }
+            XElement uma = item.Element("uma");
+            if (uma != null)
+            {
+                itemClass.UmaSlotData = readUmaSlot(uma);
             }
             list[itemClass.Id] = itemClass;
         }
