@@ -1,9 +1,11 @@
-// Stand-in for the Unity engine's Camera: it renders nothing. Camera.main is the first enabled
+// Stand-in for the Unity engine's Camera and Light: they render nothing. Camera.main is the first enabled
 // camera of the scene tagged MainCamera, as in Unity.
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
+        public RenderTexture targetTexture { get; set; }
+
         public static Camera main
         {
             get
@@ -17,5 +19,9 @@ namespace UnityEngine
                 return null;
             }
         }
+    }
+
+    public class Light : Behaviour
+    {
     }
 }

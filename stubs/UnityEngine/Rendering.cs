@@ -19,6 +19,27 @@ namespace UnityEngine
         }
     }
 
+    public class Texture : Object
+    {
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public int width { get; private set; }
+
+        public int height { get; private set; }
+
+        public void Release()
+        {
+        }
+    }
+
     public sealed class Mesh : Object
     {
     }

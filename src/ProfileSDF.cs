@@ -1,0 +1,6 @@
+/// <summary>
+/// A profile as the profile screens hold it.
+/// </summary>
+public class ProfileSDF
+{
+}
