@@ -1,9 +1,8 @@
 /// <summary>
-/// What an entity carries, and the item it holds in its hands.
+/// What an entity carries: whether the item in its hands is to be set up again.
 /// </summary>
 public class Inventory
 {
-    public int holdingItemIdx;
     public bool holdingItemChanged;
 
     /// <summary>

@@ -57,7 +57,7 @@ public class AudioManagerTests
     [Fact]
     public void PlaysAreRefusedByTheRepeatRateTheVoiceCapAndTheEntityCap()
     {
-        EntityAlive first = Spawn(Vector3.zero), second = Spawn(Vector3.one), third = Spawn(Vector3.up);
+        EntityAlive first = Spawn(Vector3.zero), second = Spawn(Vector3.right), third = Spawn(Vector3.up);
         Assert.Equal(0, Sounds.Play(first, "vehicle_horn", 0, false, -1, -1, 0f));
         Assert.Equal(-1, Sounds.Play(first, "vehicle_horn", 0, false, -1, -1, 0f));
         Host.RunFrames(6, Frame);

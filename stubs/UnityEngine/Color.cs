@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine's colours: Color with float channels from 0 to 1.
+// Stand-in for the Unity engine's colours: Color with float channels from 0 to 1, Color32 with
+// byte channels, and the conversions between them.
 namespace UnityEngine
 {
     public struct Color

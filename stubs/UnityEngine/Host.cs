@@ -16,7 +16,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.frameCount++;
             BeginFrame?.Invoke();
             foreach (GameObject go in GameObject.Live())
             {
@@ -55,7 +54,6 @@ namespace UnityEngine
             Event.current = null;
             Time.time = 0f;
             Time.deltaTime = 0f;
-            Time.frameCount = 0;
         }
 
         /// <summary>Raised at the start of each frame, before any Update: the engine's own per-frame state.</summary>
