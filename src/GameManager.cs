@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's start: Unity wakes it with the scene. Awake makes the World; Update runs the game's
-/// per-frame parts.
+/// The game's start: Unity wakes it with the scene. Awake makes the World and sets going what the
+/// game runs from the start: the key bindings, the clip lookup, the sounds and the local player.
+/// Update runs the game's per-frame parts.
 /// </summary>
 public class GameManager : MonoBehaviour
 {
