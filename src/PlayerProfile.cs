@@ -24,7 +24,18 @@ public class PlayerProfile
     /// </summary>
     public static PlayerProfile LoadProfile(string _name)
     {
-        foreach (XElement element in loadProfiles().Elements("profile"))
+        return findProfile(loadProfiles(), _name);
+    }
+
+    public static PlayerProfile LoadLocalProfile()
+    {
+        XElement profiles = loadProfiles();
+        return findProfile(profiles, (string)profiles.Attribute("local"));
+    }
+
+    private static PlayerProfile findProfile(XElement _profiles, string _name)
+    {
+        foreach (XElement element in _profiles.Elements("profile"))
         {
             if ((string)element.Attribute("name") == _name)
             {
@@ -32,11 +43,6 @@ public class PlayerProfile
             }
         }
         return new PlayerProfile();
-    }
-
-    public static PlayerProfile LoadLocalProfile()
-    {
-        return LoadProfile((string)loadProfiles().Attribute("local"));
     }
 
     private static XElement loadProfiles()
