@@ -1008,8 +1008,7 @@ public class CustomInputs
 				// another capture in the same call.
 				if (Input.GetMouseButton (m) && currentKeyCode != KeyCode.Escape) 
 				{
-					offset += m;
-					inputKeysPrimary[index] = (KeyCode)offset;
+					inputKeysPrimary[index] = (KeyCode)(offset + m);
 
 					inpSetPrimary[index] = false;
 
@@ -1542,8 +1541,7 @@ public class CustomInputs
 			{
 				if (Input.GetMouseButton (m) && currentKeyCode != KeyCode.Escape) 
 				{
-					offset += m;
-					inputKeysSecondary[index] = (KeyCode)offset;
+					inputKeysSecondary[index] = (KeyCode)(offset + m);
 
 					inpSetPrimary[index] = false;
 

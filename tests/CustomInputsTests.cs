@@ -160,11 +160,13 @@ public class CustomInputsTests
         Input.SetKey(KeyCode.RightShift, false);
         Input.SetKey(KeyCode.LeftShift, false);
 
-        Input.SetKey(KeyCode.Mouse0 + 2, true);
+        Input.SetKey(KeyCode.Mouse1, true);
+        Input.SetKey(KeyCode.Mouse2, true);
         inputs.SetControlSecondary(KeyCode.None, Forward);
         Assert.Equal(KeyCode.Mouse2, inputs.inputKeysSecondary[Forward]);
         Assert.Equal("Mouse2", window.shownNames[Forward]);
         Host.RunFrame(0.02f);
+        Input.SetKey(KeyCode.Mouse1, false);
         Input.SetKey(KeyCode.Mouse2, false);
 
         Event.current = new Event();
