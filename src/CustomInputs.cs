@@ -786,6 +786,9 @@ public class CustomInputs
 
 		        if (!isAllowed)
 		        {
+		            // A blocked action keeps its held state, but its press and release last one frame.
+		            isInputDown[inputIndex] = false;
+		            isInputUp[inputIndex] = false;
 		            continue;
 		        }
 		    }
@@ -816,7 +819,7 @@ public class CustomInputs
 			// This block must run after the key check above. It overrides isInputDown while an
 			// axis is held, so an axis held across frames reports a press only on its first frame.
 			if ((joystickActivePrimary[inputIndex] && Input.GetAxis(joystickStringPrimary[inputIndex]) > 0.95f)
-			    || (joystickActiveSecondary[inputIndex] && Input.GetAxis(joystickStringSecondary[inputIndex]) > 0.95f))
+			    || (isControllerAllowed && joystickActiveSecondary[inputIndex] && Input.GetAxis(joystickStringSecondary[inputIndex]) > 0.95f))
 			{
 				if (!inpRelDownPrimary[inputIndex])
 				{
@@ -881,7 +884,7 @@ public class CustomInputs
 			// While an axis is held, no release is reported, and the latch marks that a release is
 			// owed.
 			if ((joystickActivePrimary[inputIndex] && Input.GetAxis(joystickStringPrimary[inputIndex]) > 0.95f) 
-			    || (joystickActiveSecondary[inputIndex] && Input.GetAxis(joystickStringSecondary[inputIndex]) > 0.95f))
+			    || (isControllerAllowed && joystickActiveSecondary[inputIndex] && Input.GetAxis(joystickStringSecondary[inputIndex]) > 0.95f))
 			{
 				if (inpRelSecondary[inputIndex])
 				{

@@ -481,12 +481,11 @@ public class EModelUMA : EModelPlayer
                 }
             }
             // Masks are applied only after all equipment slots are set, so a mask from one item
-            // can clear a slot filled by another. Unlike the loop above, this loop does not skip
-            // null entries in items.
+            // can clear a slot filled by another.
             for (int index1 = 0; index1 < items.Length; ++index1)
             {
-                ItemClass forId = ItemClass.GetForId(items[index1].type);
-                if (forId != null)
+                ItemClass forId = items[index1] != null ? ItemClass.GetForId(items[index1].type) : null;
+                if (forId != null && forId.UmaSlotData != null)
                 {
                     for (int index2 = 0; index2 < forId.UmaSlotData.Masks.Count; ++index2)
                     {
@@ -501,8 +500,8 @@ public class EModelUMA : EModelPlayer
             {
                 for (int index1 = 0; index1 < items.Length; ++index1)
                 {
-                    ItemClass forId = ItemClass.GetForId(items[index1].type);
-                    if (forId != null && forId.UmaSlotData.EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head)
+                    ItemClass forId = items[index1] != null ? ItemClass.GetForId(items[index1].type) : null;
+                    if (forId != null && forId.UmaSlotData != null && forId.UmaSlotData.EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head)
                     {
                         if (forId.UmaSlotData.ShowAltHair)
                         {
@@ -860,7 +859,7 @@ public class EModelUMA : EModelPlayer
         // 32-entry slot array. For example, equipSlot 0 on layer 2 gives index 16, and 8 * 4
         // layers gives 32 slots in total.
         int index1 = (int)equipSlot + num1 * layer;
-        string name = !baseMesh ? this.getMeshName(_mesh) : _mesh;
+        string name = !baseMesh && !_mesh.Equals("null") ? this.getMeshName(_mesh) : _mesh;
         // The literal string "null" means no mesh should be instantiated. The existing slot at
         // index1 is kept, and only its overlays are rebuilt below.
         if (!name.Equals("null"))

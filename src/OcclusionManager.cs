@@ -231,7 +231,7 @@ public class OcclusionManager
             foreach (KeyValuePair<Vector3i, OccluderVolume> kvp in occluders)
             {
                 bool val;
-                val = kvp.Value.Enable(!isEnabled); // ! dont enable them if occlusion is off
+                val = kvp.Value.Enable(true); // every volume renders until an update tests it
             }
         }
     }
@@ -265,8 +265,8 @@ public class OcclusionManager
 
     /// <summary>
     /// Every volume is switched back to rendering before the table is cleared, so no chunk stays
-    /// hidden. Clearing initDone makes the next Init allocate fresh buffers and a new debugger
-    /// object.
+    /// hidden. Clearing initDone makes the next Init allocate fresh buffers; the debugger object
+    /// is kept.
     /// </summary>
     public static void Reset()
     {
@@ -300,7 +300,8 @@ public class OcclusionManager
         }
 
         pendingRemove = new List<Vector3i>();
-        debugger = new GameObject();
+        if (debugger == null)
+            debugger = new GameObject();
 
 
         debugger.name = "ocv-debugger";
@@ -550,7 +551,7 @@ public class OcclusionManager
                     {
                         Vector3 occluderPosition = PosCache(x, y) - mainCamera.transform.position;
 
-                        float dotproduct = occluderPosition.x * direction.x + occluderPosition.y * direction.y + occluderPosition.z * direction.z;
+                        float dotproduct = Vector3.Dot(occluderPosition.normalized, direction.normalized);
                         // A dot B == A.magnitude * B.magnitude * cosangle
 
                         if (dotproduct < OCV_OccluderAngle)
@@ -801,10 +802,10 @@ public class OcclusionManager
                     dir.y = pss.y - mainCamera.transform.position.y;
                     dir.z = pss.z - mainCamera.transform.position.z;
 
-                    // Volumes removed here are dropped from tracking with their rendering state
-                    // left as it is.
+                    // Volumes removed here are switched back to rendering and dropped from tracking.
                     if (dir.magnitude > 285f) // fog limit
                     {
+                        kvp.Value.Enable(true);
                         pendingRemove.Add(kvp.Key);
                         continue;
                     }

@@ -123,8 +123,8 @@ public class VPFuelTank : VehiclePart
     }
 
     /// <summary>
-    /// Zero or below clamps to 0 and fires FuelDepleted. Values above the tank size are stored as
-    /// given. A value equal to the current level changes nothing.
+    /// Zero or below clamps to 0 and fires FuelDepleted. The tank size or above clamps to the size
+    /// and fires FuelFilled. A value equal to the current level changes nothing.
     /// </summary>
     public void SetFuelLevel(float _fuelLevel)
     {
@@ -133,9 +133,10 @@ public class VPFuelTank : VehiclePart
             fuelLevel = 0;
             FireEvent(Event.FuelDepleted);
         }
-        else if (_fuelLevel == fuelTankSize)
+        else if (_fuelLevel >= fuelTankSize)
         {
-            fuelLevel = _fuelLevel;
+            fuelLevel = fuelTankSize;
+            FireEvent(Event.FuelFilled);
         }
         else if (_fuelLevel < fuelLevel)
         {

@@ -71,7 +71,7 @@ public class AudioManagerTests
     }
 
     [Fact]
-    public void AQueuedPlayStartsHalfwayThroughTheEarlierClip()
+    public void AQueuedPlayStartsHalfwayThroughTheEarlierClipAndADelayedOneAfterItsDelay()
     {
         EntityAlive entity = Spawn(Vector3.zero);
         int first = Sounds.Play(entity, "vehicle_horn", 0, false, -1, -1, 0f);
@@ -82,6 +82,11 @@ public class AudioManagerTests
         Assert.True(source.isPlaying);
         Host.RunFrames(8, Frame);
         Assert.False(source.isPlaying);
+
+        int delayed = Sounds.Play(entity, "vehicle_horn", 0, false, -1, -1, 1f);
+        source = Source("vehicle_horn", entity.entityId, delayed);
+        Host.RunFrames(30, Frame);
+        Assert.True(source.isPlaying);
     }
 
     [Fact]
@@ -157,6 +162,11 @@ public class AudioManagerTests
         Assert.True(network.isPlaying);
         Assert.False(local.isPlaying);
         Assert.Equal("horn", network.clip.name);
+
+        Host.RunFrames(6, Frame);
+        Sounds.Play(entity, "vehicle_horn", 0, true, -1, 12, 0f);
+        Assert.Equal(2, entity.transform.childCount);
+        Assert.True(network.isPlaying);
     }
 
     [Fact]

@@ -82,6 +82,10 @@ public class CustomInputsTests
         Frame(KeyCode.JoystickButton0, true);
         AssertInput(Jump, false, false, false);
         Frame(KeyCode.JoystickButton0, false);
+        Frame("X360 LT", 1f);
+        AssertInput(Forward, false, false, false);
+        Frame("X360 LT", 0f);
+        AssertInput(Forward, false, false, false);
         GamePrefs.SetBool(EnumGamePrefs.OptionsAllowController, true);
         Frame(KeyCode.JoystickButton0, true);
         AssertInput(Jump, true, true, false);
@@ -113,7 +117,7 @@ public class CustomInputsTests
         inputs.BlockInput(new[] { Back });
         Frame(KeyCode.S, true);
         Frame(KeyCode.W, false);
-        AssertInput(Forward, true, true, false);
+        AssertInput(Forward, true, false, false);
         AssertInput(Back, true, false, false);
         inputs.BlockInput();
         Frame(KeyCode.S, false);

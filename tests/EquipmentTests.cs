@@ -57,7 +57,8 @@ public class EquipmentTests
     public void AnAvatarIsBuiltWithItsEquipment()
     {
         PlayerProfile profile = PlayerProfile.LoadLocalProfile();
-        EModelUMA model = Wear(Model(), 10, 11, 14, 0, 13);
+        ((EntityPlayer)Model().entity).equipment.SetSlotItem(7, null);
+        EModelUMA model = Wear(Model(), 10, 11, 14, 0, 13, 2);
         SlotData shirt = Slot(model, 11);
         Assert.Equal("male_shirt", shirt.asset.slotName);
         Assert.Equal(new[] { "unisex_shirt_cloth", "unisex_shirt_buttons" }, Overlays(shirt));
@@ -102,7 +103,7 @@ public class EquipmentTests
         Assert.Equal(new Color32(0x10, 0x20, 0x30, 255), (Color32)shirt.GetOverlay(1).color);
         Host.RunFrame(Frame);
 
-        model.SetEquipmentSlot(Part.Chest, "null", new[] { "unisex_shirt_buttons" }, new[] { Color.clear }, 1, true, true, true, true);
+        model.SetEquipmentSlot(Part.Chest, "null", new[] { "shirt_buttons" }, 1, true, true, true);
         Assert.Same(shirt, Slot(model, 11));
         Assert.Equal(new[] { "unisex_shirt_buttons" }, Overlays(shirt));
         Assert.True(model.umaData.isTextureDirty);

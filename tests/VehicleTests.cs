@@ -44,14 +44,16 @@ public class VehicleTests
         tank.AddFuel(-1f);
         Assert.Equal(4f, tank.GetFuelLevel());
         Assert.Equal(4f, tank.GetMaxFuelLevel());
+        Assert.Equal(new[] { VPFuelTank.Event.FuelFilled }, listener.heard);
+        tank.AddFuel(2f);
+        Assert.Equal(1f, tank.GetFuelLevelNrm());
         tank.RemoveFuel(-1f);
         tank.RemoveFuel(1f);
         Assert.Equal(0.5f, tank.GetFuelLevelNrm());
-        Assert.Empty(listener.heard);
 
         tank.HandleEvent(VPFuelTank.Action.RemoveFuel, 5f);
         Assert.Equal(0f, tank.GetFuelLevel());
-        Assert.Equal(new[] { VPFuelTank.Event.FuelDepleted }, listener.heard);
+        Assert.Equal(new[] { VPFuelTank.Event.FuelFilled, VPFuelTank.Event.FuelFilled, VPFuelTank.Event.FuelDepleted }, listener.heard);
 
         tank.HandleEvent(VPFuelTank.Action.SetTankSize, 10f);
         Assert.Equal(10f, tank.GetMaxFuelLevel());
@@ -60,7 +62,7 @@ public class VehicleTests
         tank.HandleEvent(VPFuelTank.Action.SetTankSize, 8f);
         Assert.Equal(8f, tank.GetFuelLevel());
         tank.HandleEvent(VPFuelTank.Action.AddFuel, 2f);
-        Assert.Equal(10f, tank.GetFuelLevel());
+        Assert.Equal(8f, tank.GetFuelLevel());
     }
 
     [Fact]

@@ -170,14 +170,13 @@ namespace AudioManager
                 AudioEntityData.GameObjectGroup gameObjectGroup;
                 if (this.playingSources.TryGetValue(_queueAfter, out gameObjectGroup))
                 {
-                    double dspTime = AudioSettings.dspTime;
                     int clipSamples = gameObjectGroup.GetClipSamples();
                     // A queued play starts halfway through the earlier clip: 88200 samples at
                     // 44100 Hz schedules it 1 second after the current DSP time.
                     int num3 = clipSamples / 2;
                     double num4 = (double)num3;
                     num4 /= (double)gameObjectGroup.GetClipFrequency();
-                    num2 += dspTime + num4;
+                    num2 += num4;
                 }
             }
             int num5 = (_networkPlayID < 0) ? this.playIDCounter : _networkPlayID;
@@ -196,7 +195,7 @@ namespace AudioManager
             }
             if (num2 > 0.0)
             {
-                _newSource[num].PlayScheduled(num2);
+                _newSource[num].PlayScheduled(AudioSettings.dspTime + num2);
 
             }
             else
@@ -209,6 +208,7 @@ namespace AudioManager
                 AudioEntityData.GameObjectGroup gameObjectGroup2;
                 if (this.playingSources.TryGetValue(num5, out gameObjectGroup2))
                 {
+                    _newSource[num].Stop();
                     DebugLog.To(A.CX.I(20855), A.CX.I(21516) + _newSource[num].name + A.CX.I(21635) + _newSource[num].clip.name + A.CX.I(21660) + num5 + A.CX.I(21679) + ((_networkPlayID >= 0) ? A.CX.I(21727) : A.CX.I(21704)));
                     return -1;
                 }

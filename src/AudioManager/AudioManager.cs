@@ -321,7 +321,10 @@ namespace AudioManager
                 _network = false;   // this clip does not have a network sound source, so force as not network
 
             if (!GetClip(out ao, out asr, _currentClip.clipName, _currentClip.audioSourceName, _currentClip.networkAudioSourceName))
+            {
+                new AudioEntityData.GameObjectGroup(0, ao, asr).Destroy();
                 return;
+            }
 
             if (ao == null || asr == null)
                 return;
@@ -365,7 +368,10 @@ namespace AudioManager
             }
 
                     // if "local and net", first is standard, second is stream
-            int a_playID = playingEntities[_entity.entityId].Play(ao, asr, _queueAfter, _networkPlayID, 0f, _network);
+            int a_playID = playingEntities[_entity.entityId].Play(ao, asr, _queueAfter, _networkPlayID, _delay, _network);
+            // A refused play is not tracked, so its objects go here.
+            if (a_playID < 0)
+                new AudioEntityData.GameObjectGroup(0, ao, asr).Destroy();
         }
         #endregion
         #region Stop
