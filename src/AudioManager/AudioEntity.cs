@@ -75,18 +75,18 @@ namespace AudioManager
 
         private float m_CalculateSurfaceLightness(Vector3 worldPos)
         {
-            float num = 1f;
+            float lightness = 1f;
             Vector3i vector3i = World.worldToBlockPos(worldPos);
             IChunk chunkFromWorldPos = GameManager.Instance.World.GetChunkFromWorldPos(vector3i);
             // Outside a loaded chunk, or off the column's height range, lightness stays 1. The y <
             // 255 bound keeps y + 1 inside the column.
             if (chunkFromWorldPos != null && vector3i.y >= 0 && vector3i.y < 255)
             {
-                num = (float)Mathf.Max((int)chunkFromWorldPos.GetLight(vector3i.x, vector3i.y, vector3i.z, Chunk.LIGHT_TYPE.SUN), (int)chunkFromWorldPos.GetLight(vector3i.x, vector3i.y + 1, vector3i.z, Chunk.LIGHT_TYPE.SUN));
+                lightness = Mathf.Max(chunkFromWorldPos.GetLight(vector3i.x, vector3i.y, vector3i.z, Chunk.LIGHT_TYPE.SUN), chunkFromWorldPos.GetLight(vector3i.x, vector3i.y + 1, vector3i.z, Chunk.LIGHT_TYPE.SUN));
                 // Takes the brighter of the block and the one above. A level of 12 gives 0.8.
-                num /= 15f;
+                lightness /= 15f;
             }
-            return num;
+            return lightness;
         }
 
         private bool m_UpdatePlayingIndoorState()
@@ -96,12 +96,12 @@ namespace AudioManager
                 return false;
             }
             bool result = false;
-            Vector3 vector = this.srcEntity.position - Camera.main.transform.position;
-            Ray ray = new Ray(Camera.main.transform.position, vector.normalized);
+            Vector3 toSource = this.srcEntity.position - Camera.main.transform.position;
+            Ray ray = new Ray(Camera.main.transform.position, toSource.normalized);
             RaycastHit raycastHit;
             // Counts as indoor when something is hit more than 1.5 units short of the source along
             // the camera-to-source line.
-            if (Physics.SphereCast(ray, 0.05f, out raycastHit, float.PositiveInfinity, 98305) && vector.magnitude > raycastHit.distance + 1.5f && raycastHit.distance < float.PositiveInfinity)
+            if (Physics.SphereCast(ray, 0.05f, out raycastHit, float.PositiveInfinity, m_RaycastMask) && toSource.magnitude > raycastHit.distance + 1.5f && raycastHit.distance < float.PositiveInfinity)
             {
                 result = true;
             }
@@ -118,9 +118,7 @@ namespace AudioManager
             int result = (_networkPlayID < 0) ? 0 : _networkPlayID;
             if (_networkPlayID < 0)
             {
-                int num = this.playIDCounter;
-                this.playIDCounter = num + 1;
-                result = num;
+                result = this.playIDCounter++;
             }
             return result;
         }
@@ -129,7 +127,7 @@ namespace AudioManager
         {
             // Network plays use index 1 of both arrays and local plays index 0, so the arrays must
             // reach that index.
-            int num = _network ? 1 : 0;
+            int playIndex = _network ? 1 : 0;
             if (_obj == null)
             {
                 DebugLog.To(A.CX.I(20855), A.CX.I(20997));
@@ -140,31 +138,31 @@ namespace AudioManager
                 DebugLog.To(A.CX.I(20855), A.CX.I(21068));
                 return -1;
             }
-            if (_obj.Length < num + 1)
+            if (_obj.Length < playIndex + 1)
             {
                 DebugLog.To(A.CX.I(20855), A.CX.I(21151));
                 return -1;
             }
-            if (_newSource.Length < num + 1)
+            if (_newSource.Length < playIndex + 1)
             {
                 DebugLog.To(A.CX.I(20855), A.CX.I(21246));
                 return -1;
             }
-            if (_obj[num] == null)
+            if (_obj[playIndex] == null)
             {
-                DebugLog.To(A.CX.I(20855), A.CX.I(21353) + num + A.CX.I(21426));
+                DebugLog.To(A.CX.I(20855), A.CX.I(21353) + playIndex + A.CX.I(21426));
                 return -1;
             }
-            if (_newSource[num] == null)
+            if (_newSource[playIndex] == null)
             {
-                DebugLog.To(A.CX.I(20855), A.CX.I(21431) + num + A.CX.I(21426));
+                DebugLog.To(A.CX.I(20855), A.CX.I(21431) + playIndex + A.CX.I(21426));
                 return -1;
             }
             if (!this.CanPlay())
             {
                 return -1;
             }
-            double num2 = _delay;
+            double delay = _delay;
             if (_queueAfter >= 0)
             {
                 AudioEntityData.GameObjectGroup gameObjectGroup;
@@ -173,68 +171,60 @@ namespace AudioManager
                     int clipSamples = gameObjectGroup.GetClipSamples();
                     // A queued play starts halfway through the earlier clip: 88200 samples at
                     // 44100 Hz schedules it 1 second after the current DSP time.
-                    int num3 = clipSamples / 2;
-                    double num4 = (double)num3;
-                    num4 /= (double)gameObjectGroup.GetClipFrequency();
-                    num2 += num4;
+                    delay += (double)(clipSamples / 2) / gameObjectGroup.GetClipFrequency();
                 }
             }
-            int num5 = (_networkPlayID < 0) ? this.playIDCounter : _networkPlayID;
+            int playID = (_networkPlayID < 0) ? this.playIDCounter : _networkPlayID;
             if (_networkPlayID < 0)
             {
-                int counter = this.playIDCounter;
-                this.playIDCounter = counter + 1;
+                this.playIDCounter++;
             }
             this.lastPlayTime = Time.time;
             // Volume is reset before the crouch scale is applied, so the scale never compounds
             // across plays.
-            _newSource[num].volume = 1f;
-            if (this.srcEntity.entity != null && this.srcEntity.entity is EntityAlive && (this.srcEntity.entity as EntityAlive).IsCrouching)
+            _newSource[playIndex].volume = 1f;
+            if (this.srcEntity.entity != null && this.srcEntity.entity is EntityAlive alive && alive.IsCrouching)
             {
-                _newSource[num].volume *= this.audioData.LocalCrouchVolumeScale;
+                _newSource[playIndex].volume *= this.audioData.LocalCrouchVolumeScale;
             }
-            if (num2 > 0.0)
+            if (delay > 0.0)
             {
-                _newSource[num].PlayScheduled(AudioSettings.dspTime + num2);
+                _newSource[playIndex].PlayScheduled(AudioSettings.dspTime + delay);
 
             }
             else
             {
-                _newSource[num].Play();
+                _newSource[playIndex].Play();
             }
-            Dictionary<int, AudioEntityData.GameObjectGroup> obj = this.playingSources;
-            lock (obj)
+            lock (this.playingSources)
             {
-                AudioEntityData.GameObjectGroup gameObjectGroup2;
-                if (this.playingSources.TryGetValue(num5, out gameObjectGroup2))
+                AudioEntityData.GameObjectGroup existing;
+                if (this.playingSources.TryGetValue(playID, out existing))
                 {
-                    _newSource[num].Stop();
-                    DebugLog.To(A.CX.I(20855), A.CX.I(21516) + _newSource[num].name + A.CX.I(21635) + _newSource[num].clip.name + A.CX.I(21660) + num5 + A.CX.I(21679) + ((_networkPlayID >= 0) ? A.CX.I(21727) : A.CX.I(21704)));
+                    _newSource[playIndex].Stop();
+                    DebugLog.To(A.CX.I(20855), A.CX.I(21516) + _newSource[playIndex].name + A.CX.I(21635) + _newSource[playIndex].clip.name + A.CX.I(21660) + playID + A.CX.I(21679) + ((_networkPlayID >= 0) ? A.CX.I(21727) : A.CX.I(21704)));
                     return -1;
                 }
                 // Entries stay here after playback ends until Remove or StopAll drops them.
-                this.playingSources.Add(num5, new AudioEntityData.GameObjectGroup(num, _obj, _newSource));
+                this.playingSources.Add(playID, new AudioEntityData.GameObjectGroup(playIndex, _obj, _newSource));
             }
-            List<StopAudioPair> list = AudioManager.stoppingAudioSources;
-            lock (list)
+            lock (AudioManager.stoppingAudioSources)
             {
                 // Every play is registered in the shared list under that list's lock.
-                AudioManager.stoppingAudioSources.Add(new StopAudioPair(this, num5));
+                AudioManager.stoppingAudioSources.Add(new StopAudioPair(this, playID));
             }
-            return num5;
+            return playID;
         }
 
         public void StopAll()
         {
-            Dictionary<int, AudioEntityData.GameObjectGroup> obj = this.playingSources;
-            lock (obj)
+            lock (this.playingSources)
             {
                 foreach (KeyValuePair<int, AudioEntityData.GameObjectGroup> pair in this.playingSources)
                 {
-                    AudioEntityData.GameObjectGroup value = pair.Value;
                     // Each group is stopped and its objects destroyed before the map is cleared,
                     // and the entity is unregistered.
-                    value.Stop();
+                    pair.Value.Stop();
                     pair.Value.Destroy();
                 }
                 this.audioData.playingEntities.Remove(this.audioEntityId);
@@ -244,8 +234,7 @@ namespace AudioManager
 
         public void Stop(int _playID)
         {
-            Dictionary<int, AudioEntityData.GameObjectGroup> obj = this.playingSources;
-            lock (obj)
+            lock (this.playingSources)
             {
                 AudioEntityData.GameObjectGroup gameObjectGroup;
                 if (!this.playingSources.TryGetValue(_playID, out gameObjectGroup))
@@ -260,9 +249,8 @@ namespace AudioManager
 
         public int IsPlaying(int _playID)
         {
-            bool flag = false;
-            Dictionary<int, AudioEntityData.GameObjectGroup> obj = this.playingSources;
-            lock (obj)
+            bool isPlaying = false;
+            lock (this.playingSources)
             {
                 AudioEntityData.GameObjectGroup gameObjectGroup;
                 if (!this.playingSources.TryGetValue(_playID, out gameObjectGroup))
@@ -275,20 +263,19 @@ namespace AudioManager
                 {
                     return -1;
                 }
-                flag = gameObjectGroup.IsPlaying();
+                isPlaying = gameObjectGroup.IsPlaying();
                 // A looping sound on a dead entity reports as finished so its owner can end it.
-                if (flag && gameObjectGroup.Looping() && this.srcEntity != null && this.srcEntity.entity is EntityAlive && (this.srcEntity.entity as EntityAlive).IsDead())
+                if (isPlaying && gameObjectGroup.Looping() && this.srcEntity != null && this.srcEntity.entity is EntityAlive alive && alive.IsDead())
                 {
-                    flag = false;
+                    isPlaying = false;
                 }
             }
-            return (!flag) ? 0 : 1;
+            return isPlaying ? 1 : 0;
         }
 
         public void Remove(int _playID)
         {
-            Dictionary<int, AudioEntityData.GameObjectGroup> obj = this.playingSources;
-            lock (obj)
+            lock (this.playingSources)
             {
                 AudioEntityData.GameObjectGroup gameObjectGroup;
                 if (!this.playingSources.TryGetValue(_playID, out gameObjectGroup))
