@@ -2,23 +2,24 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using AudioManager.Details;
 
 /// <summary>
 /// Stored as a fraction and scaled by 100 for display, so 0.35 shows as 35; the colored variant
 /// formats the same numbers.
 /// </summary>
-public class AttributeVehicleDamagePassedToPlayer : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20179), (object)this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20200), (object)this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } }
-public class AttributeVehicleSteering : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20179), (object)this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20200), (object)this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(19935))); } }
+public class AttributeVehicleDamagePassedToPlayer : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20179), this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20200), this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } }
+public class AttributeVehicleSteering : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20179), this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20200), this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(19935))); } }
 /// <summary>
 /// The angle is shown as stored, with no scaling.
 /// </summary>
-public class AttributeVehicleMaxSteeringAngle : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20568), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(20284))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20607), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(20284))); } }
-public class AttributeVehicleAcceleration : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
-public class AttributeVehicleBraking : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
+public class AttributeVehicleMaxSteeringAngle : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20568), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(20284))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20607), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(20284))); } }
+public class AttributeVehicleAcceleration : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
+public class AttributeVehicleBraking : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
 /// <summary>
 /// The cast to int truncates toward zero, so 2.9 shows as 2.
 /// </summary>
-public class AttributeVehiclePlayerStaminaDrainRate : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20257), (object)this.GetName(), (int)GetValue(_itemValue), Localization.Get(A.CX.I(20407), string.Empty)); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20344), (object)this.GetName(), (int)GetValue(_itemValue), Localization.Get(A.CX.I(20407), string.Empty)); } }
+public class AttributeVehiclePlayerStaminaDrainRate : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20257), this.GetName(), (int)GetValue(_itemValue), Localization.Get(A.CX.I(20407), string.Empty)); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20344), this.GetName(), (int)GetValue(_itemValue), Localization.Get(A.CX.I(20407), string.Empty)); } }
 /// <summary>
 /// No overrides, so the info text comes from AttributeBase.
 /// </summary>
@@ -26,20 +27,20 @@ public class AttributeVehicleMaxSpeed : AttributeBase { }
 public class AttributeVehicleMetersPerLiter : AttributeBase { }
 public class AttributeVehicleIdleSecondsPerLiter : AttributeBase { }
 public class AttributeVehicleNoise : AttributeBase { }
-public class AttributeVehicleTraction : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
-public class AttributeVehicleDrag : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
+public class AttributeVehicleTraction : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
+public class AttributeVehicleDrag : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
 public class AttributeVehicleStartDelayInSeconds : AttributeBase { }
 /// <summary>
 /// A start chance of 0.8 is shown as 80.
 /// </summary>
-public class AttributeVehicleStartChance : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20179), (object)this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20200), (object)this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } }
+public class AttributeVehicleStartChance : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20179), this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20200), this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } }
 public class AttributeVehicleTankSize : AttributeBase { }
 public class AttributeBatteryMaxLoadInVolts : AttributeBase { }
-public class AttributeBatteryDischargeTimeInMinutes : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), (object)this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
+public class AttributeBatteryDischargeTimeInMinutes : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19916), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(19973), this.GetName(), GetValue(_itemValue).ToString(A.CX.I(19935))); } }
 /// <summary>
 /// Intensity is scaled by 100 like the other fractional stats.
 /// </summary>
-public class AttributeLightIntensity : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20179), (object)this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20200), (object)this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } }
+public class AttributeLightIntensity : AttributeBase { public override string GetInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20179), this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } public override string GetColoredInfoString(ItemValue _itemValue) { return string.Format(A.CX.I(20200), this.GetName(), (GetValue(_itemValue) * 100f).ToString(A.CX.I(20284))); } }
 namespace AudioManager
 {
     public class AudioClipManager
@@ -79,15 +80,14 @@ namespace AudioManager
             {
                 return 0;
             }
-            int num = this.m_StringIDAllocator.IDForString(clipName, false);
+            int id = this.m_StringIDAllocator.IDForString(clipName, false);
             // A nonzero id from the allocator is returned without touching resources again.
-            if (num != 0)
+            if (id != 0)
             {
-                return num;
+                return id;
             }
             // A failed load stores no bundle, so it returns 0 again.
-            num = this.m_AddClipAssetForId(clipName);
-            return num;
+            return this.m_AddClipAssetForId(clipName);
         }
 
         public AudioClip GetAudioClip(string clipName)
@@ -102,7 +102,7 @@ namespace AudioManager
 
         public AudioClip GetAudioClipFromId(int id)
         {
-            global::AudioManager.Details.SoundBundle soundBundle = this.InternalGetSoundBundleFromId(id);
+            SoundBundle soundBundle = this.InternalGetSoundBundleFromId(id);
             if (soundBundle == null)
             {
                 return null;
@@ -111,9 +111,9 @@ namespace AudioManager
             return soundBundle.GetRandomAudioClip();
         }
 
-        public global::AudioManager.Details.SoundBundle InternalGetSoundBundleFromId(int id)
+        public SoundBundle InternalGetSoundBundleFromId(int id)
         {
-            global::AudioManager.Details.SoundBundle soundBundle;
+            SoundBundle soundBundle;
             if (this.m_AudioClipAssets.TryGetValue(id, out soundBundle))
             {
                 return soundBundle;
@@ -127,32 +127,32 @@ namespace AudioManager
         /// </summary>
         private int m_AddClipAssetForId(string _clipName)
         {
-            string text;
-            AudioClip[] array = null;
+            string clipPath;
+            AudioClip[] clips = null;
             if (this.ResidentSounds)
             {
-                array = this.m_AttemptToLoadResidentSoundAsset(_clipName, out text);
-                if (array == null)
+                clips = this.m_AttemptToLoadResidentSoundAsset(_clipName, out clipPath);
+                if (clips == null)
                 {
                     return 0;
                 }
             }
-            else if (!this.m_AttemptToLoadNonResidentSoundAsset(_clipName, out text))
+            else if (!this.m_AttemptToLoadNonResidentSoundAsset(_clipName, out clipPath))
             {
                 return 0;
             }
-            global::AudioManager.Details.SoundBundle soundBundle = this.m_CreateSoundWithName(_clipName, text, array);
+            SoundBundle soundBundle = this.m_CreateSoundWithName(_clipName, clipPath, clips);
             // The bundle is keyed by its own allocator id, which is what callers receive.
             this.m_AudioClipAssets[soundBundle.ID] = soundBundle;
             return soundBundle.ID;
         }
 
-        private global::AudioManager.Details.SoundBundle m_CreateSoundWithName(string _friendlyName, string _clipName, AudioClip[] _clips)
+        private SoundBundle m_CreateSoundWithName(string _friendlyName, string _clipName, AudioClip[] _clips)
         {
             // The id is keyed on the friendly name, but the mix level below is looked up by the
             // resolved folder path.
             int id = this.m_StringIDAllocator.IDForString(_friendlyName);
-            global::AudioManager.Details.SoundBundle soundBundle = new global::AudioManager.Details.SoundBundle(_friendlyName, _clips, id);
+            SoundBundle soundBundle = new SoundBundle(_friendlyName, _clips, id);
             soundBundle.Master = AudioManagerConfig.GetMixLevelForClip(_clipName);
             // Mix is read from the clip's own level before Master is swapped for its parent, so
             // the bundle keeps its own mix while linking to the parent level.
@@ -170,19 +170,19 @@ namespace AudioManager
         /// </summary>
         private AudioClip[] m_AttemptToLoadResidentSoundAsset(string _clipName, out string _clipPath)
         {
-            AudioClip[] array = this.m_LoadClipsAtFolder(A.CX.I(20744) + _clipName);
-            if (array != null)
+            AudioClip[] clips = this.m_LoadClipsAtFolder(A.CX.I(20744) + _clipName);
+            if (clips != null)
             {
                 _clipPath = _clipName;
-                return array;
+                return clips;
             }
-            foreach (string text in this.m_SoundFolders)
+            foreach (string folder in this.m_SoundFolders)
             {
-                _clipPath = text + A.CX.I(5810) + _clipName;
-                array = this.m_LoadClipsAtFolder(A.CX.I(20744) + _clipPath);
-                if (array != null)
+                _clipPath = folder + A.CX.I(5810) + _clipName;
+                clips = this.m_LoadClipsAtFolder(A.CX.I(20744) + _clipPath);
+                if (clips != null)
                 {
-                    return array;
+                    return clips;
                 }
             }
             _clipPath = null;
@@ -196,9 +196,9 @@ namespace AudioManager
                 _clipPath = _clipName;
                 return true;
             }
-            foreach (string text in this.m_SoundFolders)
+            foreach (string folder in this.m_SoundFolders)
             {
-                _clipPath = text + A.CX.I(5810) + _clipName;
+                _clipPath = folder + A.CX.I(5810) + _clipName;
                 if (this.m_ClipExists(A.CX.I(20744) + _clipPath))
                 {
                     return true;
@@ -214,30 +214,30 @@ namespace AudioManager
         /// </summary>
         private AudioClip[] m_LoadClipsAtFolder(string _folder)
         {
-            List<AudioClip> list = new List<AudioClip>();
+            List<AudioClip> clips = new List<AudioClip>();
             AudioClip audioClip = Resources.Load(_folder) as AudioClip;
             if (audioClip != null)
             {
-                list.Add(audioClip);
-                return list.ToArray();
+                clips.Add(audioClip);
+                return clips.ToArray();
             }
-            int num = 1;
+            int variant = 1;
             for (;;)
             {
-                audioClip = Resources.Load(_folder + num) as AudioClip;
+                audioClip = Resources.Load(_folder + variant) as AudioClip;
                 if (audioClip == null)
                 {
                     break;
                 }
-                list.Add(audioClip);
-                num++;
+                clips.Add(audioClip);
+                variant++;
             }
             // Returns null rather than an empty array when nothing was found.
-            if (list.Count < 1)
+            if (clips.Count < 1)
             {
                 return null;
             }
-            return list.ToArray();
+            return clips.ToArray();
         }
 
         /// <summary>
@@ -260,8 +260,8 @@ namespace AudioManager
             }
             return false;
         }
-        private Dictionary<int, global::AudioManager.Details.SoundBundle> m_AudioClipAssets = new Dictionary<int, global::AudioManager.Details.SoundBundle>();
+        private Dictionary<int, SoundBundle> m_AudioClipAssets = new Dictionary<int, SoundBundle>();
         private List<string> m_SoundFolders = new List<string>();
-        private global::AudioManager.Details.StringIDAllocator m_StringIDAllocator = new global::AudioManager.Details.StringIDAllocator();
+        private StringIDAllocator m_StringIDAllocator = new StringIDAllocator();
     }
 }
