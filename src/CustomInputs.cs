@@ -322,7 +322,7 @@ public class CustomInputs
 	/// Per action, whether the four numbered "Axis +" captures may bind it. Only the first four
 	/// actions are true.
 	/// </summary>
-	private static readonly bool[] shideOnController = new bool[]
+	private static readonly bool[] sAllowNumberedAxes = new bool[]
 	{
 		true,
 		true,
@@ -520,16 +520,16 @@ public class CustomInputs
 	/// reports a press. It becomes false after that press and re-arms once the axis drops below
 	/// 0.1.
 	/// </summary>
-	private bool[] inpRelDownPrimary;
+	private bool[] axisPressArmed;
 	/// <summary>
 	/// Edge latch for axis releases. It becomes true while the axis is held above 0.95. It reports
 	/// a release and clears once the axis drops below 0.1.
 	/// </summary>
-	private bool[] inpRelSecondary;
+	private bool[] axisReleaseOwed;
 	
 	/// <summary>
 	/// While set, MyUpdate skips every action whose index is not in inputWhiteList. Skipped actions
-	/// keep the held/down/up values from the last frame they were updated.
+	/// keep their held value, and their pressed and released values are cleared.
 	/// </summary>
 	private bool blockInput;
 	
@@ -581,8 +581,8 @@ public class CustomInputs
 		inpSetPrimary = new bool[CustomInputs.KeyCount];
 		inpSetSecondary = new bool[CustomInputs.KeyCount];
 		
-		inpRelDownPrimary = new bool[CustomInputs.KeyCount];
-		inpRelSecondary = new bool[CustomInputs.KeyCount];
+		axisPressArmed = new bool[CustomInputs.KeyCount];
+		axisReleaseOwed = new bool[CustomInputs.KeyCount];
 		isInput = new bool[CustomInputs.KeyCount];
 		isInputDown = new bool[CustomInputs.KeyCount];
 		isInputUp = new bool[CustomInputs.KeyCount];
@@ -598,9 +598,9 @@ public class CustomInputs
 			isInputUp[i] = false;
 			
 			// Starts armed, so the first full axis push after startup reports a press.
-			inpRelDownPrimary[i] = true;
+			axisPressArmed[i] = true;
 			
-			inpRelSecondary[i] = false;
+			axisReleaseOwed[i] = false;
 
 			inpSetPrimary[i] = true;
 		}
@@ -671,11 +671,11 @@ public class CustomInputs
 			int keyValue;
 			// A failed parse leaves keyValue at 0, which casts to KeyCode.None and leaves the slot
 			// unbound.
-			bool resultPrimary = Int32.TryParse(keyCodesPrimary[i], out keyValue);
+			Int32.TryParse(keyCodesPrimary[i], out keyValue);
 			inputKeysPrimary[i] = (KeyCode)keyValue;
 
 			int keyValueSecondary;
-			bool resultSecondary = Int32.TryParse(keyCodesSecondary[i], out keyValueSecondary);
+			Int32.TryParse(keyCodesSecondary[i], out keyValueSecondary);
 			inputKeysSecondary[i] = (KeyCode)keyValueSecondary;
 			
 			// Rebuilt from the strings rather than stored: "_" means no axis.
@@ -806,7 +806,7 @@ public class CustomInputs
 			}
 			
 			// Key presses use Unity's own per-frame edge. Axes have no such edge, so it is built
-			// from inpRelDownPrimary below.
+			// from axisPressArmed below.
 			if (Input.GetKeyDown(inputKeysPrimary[inputIndex]) || (isControllerAllowed && Input.GetKeyDown(inputKeysSecondary[inputIndex])))
 			{
 				isInputDown[inputIndex] = true;
@@ -821,21 +821,21 @@ public class CustomInputs
 			if ((joystickActivePrimary[inputIndex] && Input.GetAxis(joystickStringPrimary[inputIndex]) > 0.95f)
 			    || (isControllerAllowed && joystickActiveSecondary[inputIndex] && Input.GetAxis(joystickStringSecondary[inputIndex]) > 0.95f))
 			{
-				if (!inpRelDownPrimary[inputIndex])
+				if (!axisPressArmed[inputIndex])
 				{
 					isInputDown[inputIndex] = false;
 				}
 				
-				if (inpRelDownPrimary[inputIndex])
+				if (axisPressArmed[inputIndex])
 				{
 					isInputDown[inputIndex] = true;
-					inpRelDownPrimary[inputIndex] = false;
+					axisPressArmed[inputIndex] = false;
 				}
 			}
 			
 			// Re-arming needs every active axis below 0.1. With both axes active, both must drop.
 			// The next two blocks cover the single-axis cases.
-			if (!inpRelDownPrimary[inputIndex])
+			if (!axisPressArmed[inputIndex])
 			{				
 				if (joystickActivePrimary[inputIndex] && Input.GetAxis(joystickStringPrimary[inputIndex]) < 0.1f)
 				{
@@ -845,29 +845,29 @@ public class CustomInputs
 						{
 							isInputDown[inputIndex] = false;
 							
-							inpRelDownPrimary[inputIndex] = true;
+							axisPressArmed[inputIndex] = true;
 						}
 					}
 				}
 			}
 
-			if (!inpRelDownPrimary[inputIndex])
+			if (!axisPressArmed[inputIndex])
 			{
 				if (!joystickActivePrimary[inputIndex] && joystickActiveSecondary[inputIndex] && Input.GetAxis(joystickStringSecondary[inputIndex]) < 0.1f)
 				{
 					isInputDown[inputIndex] = false;
 					
-					inpRelDownPrimary[inputIndex] = true;
+					axisPressArmed[inputIndex] = true;
 				}
 			}
 			
-			if (!inpRelDownPrimary[inputIndex])
+			if (!axisPressArmed[inputIndex])
 			{
 				if (!joystickActiveSecondary[inputIndex] && joystickActivePrimary[inputIndex] && Input.GetAxis(joystickStringPrimary[inputIndex]) < 0.1f)
 				{
 					isInputDown[inputIndex] = false;
 					
-					inpRelDownPrimary[inputIndex] = true;
+					axisPressArmed[inputIndex] = true;
 				}
 			}
 			
@@ -886,22 +886,22 @@ public class CustomInputs
 			if ((joystickActivePrimary[inputIndex] && Input.GetAxis(joystickStringPrimary[inputIndex]) > 0.95f) 
 			    || (isControllerAllowed && joystickActiveSecondary[inputIndex] && Input.GetAxis(joystickStringSecondary[inputIndex]) > 0.95f))
 			{
-				if (inpRelSecondary[inputIndex])
+				if (axisReleaseOwed[inputIndex])
 				{
 					isInputUp[inputIndex] = false;
 				}
 				
-				if (!inpRelSecondary[inputIndex])
+				if (!axisReleaseOwed[inputIndex])
 				{
 					isInputUp[inputIndex] = false;
 					
-					inpRelSecondary[inputIndex] = true;
+					axisReleaseOwed[inputIndex] = true;
 				}
 			}
 			
 			// The owed release is reported on the first frame all active axes fall below 0.1. For
 			// example, a trigger reading 0.97 then 0.05 gives a release on the 0.05 frame.
-			if (inpRelSecondary[inputIndex])
+			if (axisReleaseOwed[inputIndex])
 			{				
 				if (joystickActivePrimary[inputIndex])
 				{
@@ -913,14 +913,14 @@ public class CustomInputs
 							{
 								isInputUp[inputIndex] = true;
 								
-								inpRelSecondary[inputIndex] = false;
+								axisReleaseOwed[inputIndex] = false;
 							}
 						}
 					}
 				}
 			}
 			
-			if (inpRelSecondary[inputIndex])
+			if (axisReleaseOwed[inputIndex])
 			{				
 				if (!joystickActivePrimary[inputIndex] && joystickActiveSecondary[inputIndex])
 				{
@@ -928,18 +928,18 @@ public class CustomInputs
 					{
 						isInputUp[inputIndex] = true;
 						
-						inpRelSecondary[inputIndex] = false;
+						axisReleaseOwed[inputIndex] = false;
 					}
 				}
 			}
 			
-			if (inpRelSecondary[inputIndex])
+			if (axisReleaseOwed[inputIndex])
 			{				
 				if (!joystickActiveSecondary[inputIndex] && joystickActivePrimary[inputIndex] && Input.GetAxis(joystickStringPrimary[inputIndex]) < 0.1f)
 				{
 					isInputUp[inputIndex] = true;
 					
-					inpRelSecondary[inputIndex] = false;
+					axisReleaseOwed[inputIndex] = false;
 				}
 			}
 		}
@@ -975,7 +975,7 @@ public class CustomInputs
 		bool rightShiftDown = Input.GetKey(KeyCode.RightShift);
 		// True if either Shift key is held. A Shift press alone can arrive with currentKeyCode as
 		// None, so it is handled here.
-		bool checkControlCombo = shiftDown ? true : rightShiftDown;
+		bool checkControlCombo = shiftDown || rightShiftDown;
 
 		mouseButtonsOn = true;
 
@@ -1002,8 +1002,8 @@ public class CustomInputs
 		
 		if (mouseButtonsOn)
 		{
-			// 323 + m maps mouse button m to KeyCode.Mouse0 through Mouse5, for m from 0 to 5.
-			int offset = 323;
+			// Mouse0 + m maps mouse button m to KeyCode.Mouse0 through Mouse5, for m from 0 to 5.
+			int offset = (int)KeyCode.Mouse0;
 
 			for (int m = 0; m < 6; m++) 
 			{
@@ -1052,7 +1052,7 @@ public class CustomInputs
 		// stay exclusive.
 		if (mouseAxisOn)
 		{
-			if (shideOnController[index])
+			if (sAllowNumberedAxes[index])
 			{
 				// Requires a full deflection of exactly 1, so a partly moved axis never binds.
 				if (Input.GetAxis("1st Axis +") == 1f && inpSetPrimary[index] && Event.current.keyCode != KeyCode.Escape)
@@ -1069,7 +1069,7 @@ public class CustomInputs
 				}
 			}
 
-			if (shideOnController[index])
+			if (sAllowNumberedAxes[index])
 			{
 				if (Input.GetAxis("2nd Axis +") == 1f && inpSetPrimary[index])
 				{
@@ -1088,7 +1088,7 @@ public class CustomInputs
 				}
 			}
 
-			if (shideOnController[index])
+			if (sAllowNumberedAxes[index])
 			{
 				if (Input.GetAxis("3rd Axis +") == 1f && inpSetPrimary[index])
 				{
@@ -1108,7 +1108,7 @@ public class CustomInputs
 				}
 			}
 
-			if (shideOnController[index])
+			if (sAllowNumberedAxes[index])
 			{
 				if (Input.GetAxis("4th Axis +") == 1f && inpSetPrimary[index])
 				{
@@ -1509,7 +1509,7 @@ public class CustomInputs
 	{
 		bool shiftDown = Input.GetKey(KeyCode.LeftShift);
 		bool rightShiftDown = Input.GetKey(KeyCode.RightShift);
-		bool checkControlCombo = shiftDown ? true : rightShiftDown;
+		bool checkControlCombo = shiftDown || rightShiftDown;
 
 		mouseButtonsOn = true;
 		
@@ -1537,8 +1537,8 @@ public class CustomInputs
 		
 		if (mouseButtonsOn)
 		{
-			// 323 + m gives KeyCode.Mouse0 through Mouse5.
-			int offset = 323;
+			// Mouse0 + m gives KeyCode.Mouse0 through Mouse5.
+			int offset = (int)KeyCode.Mouse0;
 
 			for (int m = 0; m < 6; m++) 
 			{
@@ -1580,9 +1580,9 @@ public class CustomInputs
 
 		if (mouseAxisOn)
 		{
-			// Only actions flagged in shideOnController can take the numbered axes, and only at a
+			// Only actions flagged in sAllowNumberedAxes can take the numbered axes, and only at a
 			// reading of exactly 1.
-			if (shideOnController[index] && Input.GetAxis("1st Axis +") == 1f && inpSetPrimary[index])
+			if (sAllowNumberedAxes[index] && Input.GetAxis("1st Axis +") == 1f && inpSetPrimary[index])
 			{
 				if (Event.current.keyCode != KeyCode.Escape)
 				{
@@ -1598,7 +1598,7 @@ public class CustomInputs
 				}
 			}
 
-			if (shideOnController[index])
+			if (sAllowNumberedAxes[index])
 			{
 				if (Input.GetAxis("2nd Axis +") == 1f && inpSetPrimary[index])
 				{
@@ -1617,7 +1617,7 @@ public class CustomInputs
 				}
 			}
 
-			if (shideOnController[index])
+			if (sAllowNumberedAxes[index])
 			{
 				if (Input.GetAxis("3rd Axis +") == 1f && inpSetPrimary[index])
 				{
@@ -1637,7 +1637,7 @@ public class CustomInputs
 				}
 			}
 
-			if (shideOnController[index])
+			if (sAllowNumberedAxes[index])
 			{
 				if (Input.GetAxis("4th Axis +") == 1f && inpSetPrimary[index])
 				{
