@@ -44,12 +44,12 @@ public class EModelUMA : EModelPlayer
 
     public void Awake()
     {
-        this.generator = (UMA.UMAGeneratorBase)UnityEngine.Object.FindObjectOfType<UMAGenerator>();
+        this.generator = UnityEngine.Object.FindObjectOfType<UMAGenerator>();
         this.slotLibrary = UnityEngine.Object.FindObjectOfType<SlotLibrary>();
         this.overlayLibrary = UnityEngine.Object.FindObjectOfType<OverlayLibrary>();
         this.raceLibrary = UnityEngine.Object.FindObjectOfType<RaceLibrary>();
-        this.entityPlayer = base.transform.GetComponent<EntityPlayerLocal>() as EntityPlayer;
-        if ((UnityEngine.Object)this.entityPlayer == (UnityEngine.Object)null)
+        this.entityPlayer = base.transform.GetComponent<EntityPlayerLocal>();
+        if (this.entityPlayer == null)
             this.entityPlayer = base.transform.GetComponent<EntityPlayer>();
         this.lastScreenWidth = Screen.width;
         this.lastFullScreen = Screen.fullScreen;
@@ -59,40 +59,32 @@ public class EModelUMA : EModelPlayer
     public override void Init(World _world, Entity _entity)
     {
         this.entity = _entity;
-        this.ragdollChance = EntityClass.list[(int)this.entity.entityClass].RagdollOnDeathChance;
-        this.bHasRagdoll = EntityClass.list[(int)this.entity.entityClass].HasRagdoll;
+        this.ragdollChance = EntityClass.list[this.entity.entityClass].RagdollOnDeathChance;
+        this.bHasRagdoll = EntityClass.list[this.entity.entityClass].HasRagdoll;
         this.modelTransformParent = base.transform.Find("Player");
         this.archetype = Archetypes.Instance.GetArchetype(this.entityPlayer.playerProfile.Archetype);
         if (this.archetype == null)
         {
-            Log.Warning("Could not find archetype: " + (object)this.entityPlayer.playerProfile.Archetype + ", defaulting based on gender.");
+            Log.Warning("Could not find archetype: " + this.entityPlayer.playerProfile.Archetype + ", defaulting based on gender.");
             this.archetype = Archetypes.Instance.GetArchetype("Soldier_" + (!this.entityPlayer.playerProfile.IsMale ? "Female" : "Male"));
         }
-        this.createModel(_world, EntityClass.list[(int)this.entity.entityClass]);
+        this.createModel(_world, EntityClass.list[this.entity.entityClass]);
         // SwitchModelAndView runs only when a "Player" child exists. createModel also returns
         // early without it.
-        if (!((UnityEngine.Object)this.modelTransformParent != (UnityEngine.Object)null))
+        if (this.modelTransformParent == null)
             return;
-        this.SwitchModelAndView(this.entity is EntityPlayerLocal, EntityClass.list[(int)this.entity.entityClass].bIsMale);
+        this.SwitchModelAndView(this.entity is EntityPlayerLocal, EntityClass.list[this.entity.entityClass].bIsMale);
     }
 
     protected override void createModel(World _world, EntityClass _ec)
     {
-        if ((UnityEngine.Object)this.modelTransformParent == (UnityEngine.Object)null)
+        if (this.modelTransformParent == null)
             return;
         this.isMale = this.archetype.IsMale;
-        _ec.mesh = (GameObject)null;
+        _ec.mesh = null;
         Transform modelTransform = this.GenerateOneUMA(_ec);
         modelTransform.parent = this.modelTransformParent;
-        Transform renamedTransform = modelTransform;
-        string namePrefix = "uMa_";
-        string genderName;
-        if (this.isMale)
-            genderName = "male";
-        else
-            genderName = "female";
-        string fullName = namePrefix + genderName + "_animControlled";
-        renamedTransform.name = fullName;
+        modelTransform.name = "uMa_" + (this.isMale ? "male" : "female") + "_animControlled";
         modelTransform.localPosition = Vector3.zero;
         modelTransform.localEulerAngles = Vector3.zero;
         modelTransform.tag = "Player";
@@ -102,7 +94,7 @@ public class EModelUMA : EModelPlayer
         this.updateLight = modelTransform.gameObject.AddComponent<UpdateLightOnPlayers>();
         this.updateLight.IsSkinnedMesh = true;
         this.updateLight.transform.parent = modelTransform.transform;
-        AnimationEventBridge eventBridge = modelTransform.gameObject.AddComponent<AnimationEventBridge>();
+        modelTransform.gameObject.AddComponent<AnimationEventBridge>();
     }
 
     protected Transform GenerateOneUMA(EntityClass _ec)
@@ -116,15 +108,15 @@ public class EModelUMA : EModelPlayer
         UMAData.UMARecipe umaRecipe = dynamicAvatar.umaData.umaRecipe;
         this.isMale = this.archetype.IsMale;
         if (!this.archetype.CanCustomize)
-            umaRecipe.AddDna((UMADnaBase)this.archetype.Dna);
+            umaRecipe.AddDna(this.archetype.Dna);
         else
-            umaRecipe.AddDna((UMADnaBase)this.entityPlayer.playerProfile.Dna);
+            umaRecipe.AddDna(this.entityPlayer.playerProfile.Dna);
         umaRecipe.SetRace(!this.isMale ? this.raceLibrary.GetRace("HumanFemale") : this.raceLibrary.GetRace("HumanMale"));
         this.DefineSlots(_ec);
         dynamicAvatar.animationController = ((UMAGeneratorBuiltin)this.generator).suvivorController;
         // The ragdoll, avatar controller and expression setup wait for this callback, because the
         // UMA root and animator exist only after generation.
-        this.umaData.OnCharacterCreated += new Action<UMAData>(this.onCharacterCreated);
+        this.umaData.OnCharacterCreated += this.onCharacterCreated;
         this.umaData.Dirty();
         dynamicAvatar.UpdateNewRace();
         return gameObject.transform;
@@ -135,16 +127,16 @@ public class EModelUMA : EModelPlayer
         if (!this.IsFPV && this.avatarController is AvatarCharacterController)
         {
             AvatarCharacterController characterController = (AvatarCharacterController)this.avatarController;
-            if ((UnityEngine.Object)this.umaData.animator != (UnityEngine.Object)null && (UnityEngine.Object)characterController.CharacterBody.Animator == (UnityEngine.Object)null)
+            if (this.umaData.animator != null && characterController.CharacterBody.Animator == null)
                 characterController.CharacterBody.Animator = this.umaData.animator;
         }
-        if ((UnityEngine.Object)this.modelTransformParent != (UnityEngine.Object)null)
-            this.SwitchModelAndView(this.IsFPV, EntityClass.list[(int)this.entity.entityClass].bIsMale);
+        if (this.modelTransformParent != null)
+            this.SwitchModelAndView(this.IsFPV, EntityClass.list[this.entity.entityClass].bIsMale);
         this.umaExpressions();
-        if ((UnityEngine.Object)this.updateLight != (UnityEngine.Object)null)
+        if (this.updateLight != null)
             this.updateLight.ForceUpdate();
         Transform modelTransform = this.GetModelTransform();
-        if (!((UnityEngine.Object)modelTransform != (UnityEngine.Object)null))
+        if (modelTransform == null)
             return;
         modelTransform.gameObject.SetActive(this.visible);
     }
@@ -155,7 +147,7 @@ public class EModelUMA : EModelPlayer
         if (this.avatarController != null)
             this.avatarController.SetVisible(_bVisible);
         Transform modelTransform = this.GetModelTransform();
-        if (!((UnityEngine.Object)modelTransform != (UnityEngine.Object)null))
+        if (modelTransform == null)
             return;
         modelTransform.gameObject.SetActive(this.visible);
     }
@@ -165,54 +157,54 @@ public class EModelUMA : EModelPlayer
         this.SetupRagdollBones(_umaData.umaRoot.transform);
         if (!GameManager.IsDedicatedServer)
         {
-            this.createAvatarController(EntityClass.list[(int)this.entity.entityClass]);
+            this.createAvatarController(EntityClass.list[this.entity.entityClass]);
         }
         else
         {
             // Dedicated servers get a dummy controller and disable all animators, because they
             // don't need animation.
-            this.avatarController = (AvatarController)base.transform.gameObject.AddComponent<AvatarControllerDummy>();
+            this.avatarController = base.transform.gameObject.AddComponent<AvatarControllerDummy>();
             Animator[] componentsInChildren = base.transform.GetComponentsInChildren<Animator>();
             for (int index = 0; index < componentsInChildren.Length; ++index)
                 componentsInChildren[index].enabled = false;
         }
-        if ((UnityEngine.Object)this.modelTransformParent != (UnityEngine.Object)null)
-            this.SwitchModelAndView(this.IsFPV, EntityClass.list[(int)this.entity.entityClass].bIsMale);
+        if (this.modelTransformParent != null)
+            this.SwitchModelAndView(this.IsFPV, EntityClass.list[this.entity.entityClass].bIsMale);
         (this.entity as EntityAlive).inventory.ForceHoldingItemUpdate();
         this.umaExpressions();
-        if ((UnityEngine.Object)this.updateLight != (UnityEngine.Object)null)
+        if (this.updateLight != null)
             this.updateLight.ForceUpdate();
         if (this.entity.isEntityRemote)
         {
             Transform modelTransform = this.GetModelTransform();
-            if ((UnityEngine.Object)modelTransform != (UnityEngine.Object)null)
+            if (modelTransform != null)
                 modelTransform.gameObject.SetActive(this.visible);
         }
         // The updated handler is attached only after creation, so every later rebuild reapplies
         // the view, expressions and visibility.
-        this.umaData.OnCharacterUpdated += new Action<UMAData>(this.onCharacterUpdated);
+        this.umaData.OnCharacterUpdated += this.onCharacterUpdated;
     }
 
     public void AddOnCharacterUpdatedListener(NGuiWdwCharacter _listener)
     {
-        this.umaData.OnCharacterUpdated += new Action<UMAData>(_listener.umaData_OnCharacterUpdated);
+        this.umaData.OnCharacterUpdated += _listener.umaData_OnCharacterUpdated;
         // Each call adds another copy of this.onCharacterUpdated, so repeated calls run it several
         // times per update.
-        this.umaData.OnCharacterUpdated += new Action<UMAData>(this.onCharacterUpdated);
+        this.umaData.OnCharacterUpdated += this.onCharacterUpdated;
     }
 
     public void AddOnCharacterUpdatedListener(XUiC_CharacterFrameWindow _listener)
     {
         // The listener is removed first, so repeated calls do not stack duplicate handlers.
         this.RemoveOnCharacterUpdatedListener(_listener);
-        this.umaData.OnCharacterUpdated += new Action<UMAData>(_listener.umaData_OnCharacterUpdated);
-        this.umaData.OnCharacterUpdated += new Action<UMAData>(this.onCharacterUpdated);
+        this.umaData.OnCharacterUpdated += _listener.umaData_OnCharacterUpdated;
+        this.umaData.OnCharacterUpdated += this.onCharacterUpdated;
     }
 
     public void RemoveOnCharacterUpdatedListener(XUiC_CharacterFrameWindow _listener)
     {
-        this.umaData.OnCharacterUpdated -= new Action<UMAData>(_listener.umaData_OnCharacterUpdated);
-        this.umaData.OnCharacterUpdated -= new Action<UMAData>(this.onCharacterUpdated);
+        this.umaData.OnCharacterUpdated -= _listener.umaData_OnCharacterUpdated;
+        this.umaData.OnCharacterUpdated -= this.onCharacterUpdated;
     }
 
     protected override void Update()
@@ -225,7 +217,7 @@ public class EModelUMA : EModelPlayer
         {
             this.equipmentChanged = false;
             (base.transform.GetComponent<Entity>() as EntityAlive).AssignEquipmentTransforms();
-            IKController controller = this.AddIKController();
+            this.AddIKController();
         }
         // Texture rebuilds keep the renderer hidden and the IK controller removed until UMA
         // reports the textures are clean, so the half-built atlas is never shown.
@@ -248,7 +240,7 @@ public class EModelUMA : EModelPlayer
         }
         // If the renderer or its mesh is missing, the avatar is queued straight into the generator
         // and generation is forced this frame.
-        if (!((UnityEngine.Object)this.umaData.myRenderer == (UnityEngine.Object)null) && !((UnityEngine.Object)this.umaData.myRenderer.sharedMesh == (UnityEngine.Object)null))
+        if (this.umaData.myRenderer != null && this.umaData.myRenderer.sharedMesh != null)
             return;
         UMAGeneratorBuiltin generator = this.generator as UMAGeneratorBuiltin;
         generator.addDirtyUMA(this.umaData);
@@ -342,7 +334,7 @@ public class EModelUMA : EModelPlayer
     {
         bool isMale = this.archetype.IsMale;
         this.umaData.umaRecipe.ClearDna();
-        this.umaData.umaRecipe.AddDna((UMADnaBase)this.archetype.Dna);
+        this.umaData.umaRecipe.AddDna(this.archetype.Dna);
         // The slot array is reset to 32 entries (8 slots × MAX_LAYERS) so equipment removed since
         // the last build does not linger.
         this.umaData.SetSlots(new SlotData[32]);
@@ -358,7 +350,7 @@ public class EModelUMA : EModelPlayer
                     if (name1 != string.Empty)
                     {
                         OverlayData o = this.overlayLibrary.InstantiateOverlay(name1);
-                        o.SetColor(0, (Color32)this.archetype.BaseSlots[index1].Colors[index2]);
+                        o.SetColor(0, this.archetype.BaseSlots[index1].Colors[index2]);
                         slotData.AddOverlay(o);
                     }
                 }
@@ -370,16 +362,16 @@ public class EModelUMA : EModelPlayer
                     this.skinColor = this.archetype.BaseSlots[index1].Colors[0];
                 else if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Eyes && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner && this.archetype.BaseSlots[index1].Colors.Count > 1)
                     this.eyeColor = this.archetype.BaseSlots[index1].Colors[1];
-                this.umaData.umaRecipe.SetSlot((int)this.archetype.BaseSlots[index1].Index, slotData);
+                this.umaData.umaRecipe.SetSlot(this.archetype.BaseSlots[index1].Index, slotData);
             }
         }
         // Profile DNA replaces the archetype DNA only for customisable archetypes on player
         // entities.
-        if (this.archetype.CanCustomize && (UnityEngine.Object)(this.entity as EntityPlayer) != (UnityEngine.Object)null)
+        if (this.archetype.CanCustomize && (this.entity as EntityPlayer) != null)
         {
             PlayerProfile playerProfile = (this.entity as EntityPlayer).playerProfile;
             this.umaData.umaRecipe.ClearDna();
-            this.umaData.umaRecipe.AddDna((UMADnaBase)playerProfile.Dna);
+            this.umaData.umaRecipe.AddDna(playerProfile.Dna);
             int index1 = 0;
             // Slot 8 holds hair and slot 26 holds the beard here. DefineBaseSlots uses slot 2 for
             // the beard instead.
@@ -397,26 +389,26 @@ public class EModelUMA : EModelPlayer
             // Skin colour goes onto overlay 0 of each body slot that exists. Missing slots are
             // skipped, but an existing slot with no overlays would throw here.
             if (slot1 != null)
-                slot1.GetOverlay(0).SetColor(0, (Color32)playerProfile.SkinColor);
+                slot1.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
             SlotData slot2 = this.umaData.umaRecipe.GetSlot(index8);
             if (slot2 != null)
             {
                 OverlayData overlay = slot2.GetOverlay(1);
                 if (overlay != null)
-                    overlay.SetColor(0, (Color32)playerProfile.EyeColor);
+                    overlay.SetColor(0, playerProfile.EyeColor);
             }
             SlotData slot3 = this.umaData.umaRecipe.GetSlot(index4);
             if (slot3 != null)
-                slot3.GetOverlay(0).SetColor(0, (Color32)playerProfile.SkinColor);
+                slot3.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
             SlotData slot4 = this.umaData.umaRecipe.GetSlot(index5);
             if (slot4 != null)
-                slot4.GetOverlay(0).SetColor(0, (Color32)playerProfile.SkinColor);
+                slot4.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
             SlotData slot5 = this.umaData.umaRecipe.GetSlot(index6);
             if (slot5 != null)
-                slot5.GetOverlay(0).SetColor(0, (Color32)playerProfile.SkinColor);
+                slot5.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
             SlotData slot6 = this.umaData.umaRecipe.GetSlot(index7);
             if (slot6 != null)
-                slot6.GetOverlay(0).SetColor(0, (Color32)playerProfile.SkinColor);
+                slot6.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
             if (this.slotLibrary.ContainsSlot(playerProfile.HairName))
             {
                 SlotData slot7 = this.slotLibrary.InstantiateSlot(playerProfile.HairName);
@@ -425,26 +417,26 @@ public class EModelUMA : EModelPlayer
                 if (slot7 != null && slot7.asset.tags.Length > 0)
                 {
                     OverlayData o = this.overlayLibrary.InstantiateOverlay(slot7.asset.tags[0]);
-                    o.SetColor(0, (Color32)playerProfile.HairColor);
+                    o.SetColor(0, playerProfile.HairColor);
                     slot7.AddOverlay(o);
-                    this.umaData.umaRecipe.SetSlot((int)index2, slot7);
+                    this.umaData.umaRecipe.SetSlot(index2, slot7);
                 }
             }
             else
-                this.umaData.umaRecipe.slotDataList[index2] = (SlotData)null;
+                this.umaData.umaRecipe.slotDataList[index2] = null;
             if (this.slotLibrary.ContainsSlot(playerProfile.BeardName))
             {
                 SlotData slot7 = this.slotLibrary.InstantiateSlot(playerProfile.BeardName);
                 if (slot7 != null && slot7.asset.tags.Length > 0)
                 {
                     OverlayData o = this.overlayLibrary.InstantiateOverlay(slot7.asset.tags[0]);
-                    o.SetColor(0, (Color32)playerProfile.HairColor);
+                    o.SetColor(0, playerProfile.HairColor);
                     slot7.AddOverlay(o);
-                    this.umaData.umaRecipe.SetSlot((int)index3, slot7);
+                    this.umaData.umaRecipe.SetSlot(index3, slot7);
                 }
             }
             else
-                this.umaData.umaRecipe.slotDataList[index3] = (SlotData)null;
+                this.umaData.umaRecipe.slotDataList[index3] = null;
         }
         int index9 = 8;
         // The hair slot is captured before equipment and masks are applied, so the code can tell
@@ -471,7 +463,7 @@ public class EModelUMA : EModelPlayer
                                 if (name1 != string.Empty)
                                 {
                                     OverlayData o = this.overlayLibrary.InstantiateOverlay(name1);
-                                    o.SetColor(0, (Color32)this.getColorFromString(forId.UmaSlotData.Colors[index2]));
+                                    o.SetColor(0, this.getColorFromString(forId.UmaSlotData.Colors[index2]));
                                     slotData.AddOverlay(o);
                                 }
                             }
@@ -490,7 +482,7 @@ public class EModelUMA : EModelPlayer
                     for (int index2 = 0; index2 < forId.UmaSlotData.Masks.Count; ++index2)
                     {
                         UMASlot.Mask mask = forId.UmaSlotData.Masks[index2];
-                        this.umaData.umaRecipe.SetSlot(mask.Index, (SlotData)null);
+                        this.umaData.umaRecipe.SetSlot(mask.Index, null);
                     }
                 }
             }
@@ -525,7 +517,7 @@ public class EModelUMA : EModelPlayer
                                 SlotData slot1 = this.umaData.GetSlot(0);
                                 if (slot1 != null && slot1.OverlayCount < 2)
                                 {
-                                    this.umaData.SetSlot(8, (SlotData)null);
+                                    this.umaData.SetSlot(8, null);
                                     // Color.cyan in AltHairColor acts as the "unset" marker, and
                                     // the current hair colour is used instead.
                                     slot1.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.archetype.AltHairColor != Color.cyan ? this.archetype.AltHairColor : this.hairColor));
@@ -538,7 +530,7 @@ public class EModelUMA : EModelPlayer
                             SlotData slot1 = this.umaData.GetSlot(0);
                             if (slot1 != null && slot1.OverlayCount < 2)
                             {
-                                this.umaData.SetSlot(8, (SlotData)null);
+                                this.umaData.SetSlot(8, null);
                                 slot1.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.archetype.AltHairColor != Color.cyan ? this.archetype.AltHairColor : this.hairColor));
                                 this.umaData.SetSlot(0, slot1);
                             }
@@ -570,12 +562,12 @@ public class EModelUMA : EModelPlayer
                     if (this.overlayLibrary.ContainsOverlay(this.archetype.BaseSlots[index1].Textures[index2]))
                     {
                         OverlayData o = this.overlayLibrary.InstantiateOverlay(this.archetype.BaseSlots[index1].Textures[index2]);
-                        o.SetColor(0, (Color32)this.archetype.BaseSlots[index1].Colors[index2]);
+                        o.SetColor(0, this.archetype.BaseSlots[index1].Colors[index2]);
                         slotData.AddOverlay(o);
                     }
                 }
-                this.umaData.umaRecipe.SetSlot((int)this.archetype.BaseSlots[index1].Index, slotData);
-                this.baseSlots[(int)this.archetype.BaseSlots[index1].Index] = new BaseSlotData(this.archetype.BaseSlots[index1].EquipmentSlot, this.archetype.BaseSlots[index1].Name, this.archetype.BaseSlots[index1].Textures, this.archetype.BaseSlots[index1].Colors, (int)this.archetype.BaseSlots[index1].EquipmentLayer);
+                this.umaData.umaRecipe.SetSlot(this.archetype.BaseSlots[index1].Index, slotData);
+                this.baseSlots[this.archetype.BaseSlots[index1].Index] = new BaseSlotData(this.archetype.BaseSlots[index1].EquipmentSlot, this.archetype.BaseSlots[index1].Name, this.archetype.BaseSlots[index1].Textures, this.archetype.BaseSlots[index1].Colors, (int)this.archetype.BaseSlots[index1].EquipmentLayer);
                 if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner)
                     this.hairColor = this.archetype.BaseSlots[index1].Colors[0];
                 else if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Chest && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner)
@@ -587,7 +579,7 @@ public class EModelUMA : EModelPlayer
         if (this.archetype.CanCustomize)
         {
             this.umaData.umaRecipe.ClearDna();
-            this.umaData.umaRecipe.AddDna((UMADnaBase)this.entityPlayer.playerProfile.Dna);
+            this.umaData.umaRecipe.AddDna(this.entityPlayer.playerProfile.Dna);
             int index1 = 0;
             int index2 = 8;
             int index3 = 2;
@@ -602,7 +594,7 @@ public class EModelUMA : EModelPlayer
             SlotData slot1 = this.umaData.umaRecipe.GetSlot(index1);
             if (slot1 != null)
             {
-                slot1.GetOverlay(0).SetColor(0, (Color32)this.skinColor);
+                slot1.GetOverlay(0).SetColor(0, this.skinColor);
                 // The baseSlots colours are kept in step with the profile colours, so restoring a
                 // base slot later reproduces the customised look.
                 if (this.baseSlots.ContainsKey(index1))
@@ -614,7 +606,7 @@ public class EModelUMA : EModelPlayer
                 OverlayData overlay = slot2.GetOverlay(1);
                 if (overlay != null)
                 {
-                    overlay.SetColor(0, (Color32)this.eyeColor);
+                    overlay.SetColor(0, this.eyeColor);
                     if (this.baseSlots.ContainsKey(index8))
                         this.baseSlots[index8].overlayColors[1] = this.eyeColor;
                 }
@@ -622,28 +614,28 @@ public class EModelUMA : EModelPlayer
             SlotData slot3 = this.umaData.umaRecipe.GetSlot(index4);
             if (slot3 != null)
             {
-                slot3.GetOverlay(0).SetColor(0, (Color32)this.skinColor);
+                slot3.GetOverlay(0).SetColor(0, this.skinColor);
                 if (this.baseSlots.ContainsKey(index4))
                     this.baseSlots[index4].overlayColors[0] = this.skinColor;
             }
             SlotData slot4 = this.umaData.umaRecipe.GetSlot(index5);
             if (slot4 != null)
             {
-                slot4.GetOverlay(0).SetColor(0, (Color32)this.skinColor);
+                slot4.GetOverlay(0).SetColor(0, this.skinColor);
                 if (this.baseSlots.ContainsKey(index5))
                     this.baseSlots[index5].overlayColors[0] = this.skinColor;
             }
             SlotData slot5 = this.umaData.umaRecipe.GetSlot(index6);
             if (slot5 != null)
             {
-                slot5.GetOverlay(0).SetColor(0, (Color32)this.skinColor);
+                slot5.GetOverlay(0).SetColor(0, this.skinColor);
                 if (this.baseSlots.ContainsKey(index6))
                     this.baseSlots[index6].overlayColors[0] = this.skinColor;
             }
             SlotData slot6 = this.umaData.umaRecipe.GetSlot(index7);
             if (slot6 != null)
             {
-                slot6.GetOverlay(0).SetColor(0, (Color32)this.skinColor);
+                slot6.GetOverlay(0).SetColor(0, this.skinColor);
                 if (this.baseSlots.ContainsKey(index7))
                     this.baseSlots[index7].overlayColors[0] = this.skinColor;
             }
@@ -653,7 +645,7 @@ public class EModelUMA : EModelPlayer
                 if (slot7 != null && slot7.asset.tags.Length > 0)
                 {
                     OverlayData o = this.overlayLibrary.InstantiateOverlay(slot7.asset.tags[0]);
-                    o.SetColor(0, (Color32)this.hairColor);
+                    o.SetColor(0, this.hairColor);
                     slot7.AddOverlay(o);
                     // BaseSlotData is a struct. The copy is edited and stored back, while
                     // overlayColors is an array and can be changed in place through the
@@ -670,12 +662,12 @@ public class EModelUMA : EModelPlayer
                         this.baseSlots[index2] = hairSlot;
                         this.baseSlots[index2].overlayColors[0] = this.hairColor;
                     }
-                    this.umaData.umaRecipe.SetSlot((int)index2, slot7);
+                    this.umaData.umaRecipe.SetSlot(index2, slot7);
                 }
             }
             else
             {
-                this.umaData.umaRecipe.slotDataList[index2] = (SlotData)null;
+                this.umaData.umaRecipe.slotDataList[index2] = null;
                 if (this.baseSlots.ContainsKey(index2))
                     this.baseSlots.Remove(index2);
             }
@@ -687,7 +679,7 @@ public class EModelUMA : EModelPlayer
                 if (slot7 != null && slot7.asset.tags.Length > 0)
                 {
                     OverlayData o = this.overlayLibrary.InstantiateOverlay(slot7.asset.tags[0]);
-                    o.SetColor(0, (Color32)this.hairColor);
+                    o.SetColor(0, this.hairColor);
                     slot7.AddOverlay(o);
                     if (!this.baseSlots.ContainsKey(index3))
                     {
@@ -701,12 +693,12 @@ public class EModelUMA : EModelPlayer
                         this.baseSlots[index3] = beardSlot;
                         this.baseSlots[index3].overlayColors[0] = this.hairColor;
                     }
-                    this.umaData.umaRecipe.SetSlot((int)index3, slot7);
+                    this.umaData.umaRecipe.SetSlot(index3, slot7);
                 }
             }
             else
             {
-                this.umaData.umaRecipe.slotDataList[index3] = (SlotData)null;
+                this.umaData.umaRecipe.slotDataList[index3] = null;
                 if (this.baseSlots.ContainsKey(index3))
                     this.baseSlots.Remove(index3);
             }
@@ -732,7 +724,7 @@ public class EModelUMA : EModelPlayer
         // The property value is the layer index, Params1 is the mesh and Params2 is the overlay.
         // The key is stored at equipSlot + baseSlotCount * layer, and Dictionary.Add throws if
         // that key already exists.
-        string key = string.Format("Player_{0}", (object)_slotName);
+        string key = string.Format("Player_{0}", _slotName);
         if (!_ec.Properties.Values.ContainsKey(key))
             return;
         int int32 = int.Parse(_ec.Properties.Values[key]);
@@ -764,14 +756,14 @@ public class EModelUMA : EModelPlayer
         {
             // Removing layer-2 headgear restores slot 0 and the hair slot from their base records,
             // undoing the hair hiding done when the headgear was put on.
-            if (equipSlot.Equals((object)XMLData.Item.EnumEquipmentSlot.Head) && layer == 2 && this.baseSlots.ContainsKey(8))
+            if (equipSlot == XMLData.Item.EnumEquipmentSlot.Head && layer == 2 && this.baseSlots.ContainsKey(8))
             {
                 this.SetEquipmentSlot(this.baseSlots[0], true, false, true, true);
                 this.SetEquipmentSlot(this.baseSlots[8], true, false, true, true);
-                this.umaData.SetSlot(index, (SlotData)null);
+                this.umaData.SetSlot(index, null);
             }
             else
-                this.umaData.SetSlot(index, (SlotData)null);
+                this.umaData.SetSlot(index, null);
         }
         else
         {
@@ -780,7 +772,7 @@ public class EModelUMA : EModelPlayer
             if (this.baseSlots.ContainsKey((int)equipSlot))
                 this.SetEquipmentSlot(this.baseSlots[(int)equipSlot], true, false, true, true);
             else
-                this.umaData.SetSlot((int)equipSlot, (SlotData)null);
+                this.umaData.SetSlot((int)equipSlot, null);
             return;
         }
         this.umaData.Dirty(true, true, true);
@@ -902,7 +894,7 @@ public class EModelUMA : EModelPlayer
                                 // the hair overlay on slot 0 more than once.
                                 if (slot != null && slot.OverlayCount < 2)
                                 {
-                                    this.umaData.SetSlot(8, (SlotData)null);
+                                    this.umaData.SetSlot(8, null);
                                     slot.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName("unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.hairColor));
                                     this.umaData.SetSlot(0, slot);
                                 }
@@ -913,7 +905,7 @@ public class EModelUMA : EModelPlayer
                             SlotData slot = this.umaData.GetSlot(0);
                             if (slot != null && slot.OverlayCount < 2)
                             {
-                                this.umaData.SetSlot(8, (SlotData)null);
+                                this.umaData.SetSlot(8, null);
                                 slot.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName("unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.hairColor));
                                 this.umaData.SetSlot(0, slot);
                             }
@@ -957,7 +949,7 @@ public class EModelUMA : EModelPlayer
 
     protected void GenerateUMAShapes()
     {
-        this.umaData.umaRecipe.AddDna((UMADnaBase)this.entityPlayer.playerProfile.Dna);
+        this.umaData.umaRecipe.AddDna(this.entityPlayer.playerProfile.Dna);
     }
 
     /// <summary>
@@ -1016,9 +1008,9 @@ public class EModelUMA : EModelPlayer
     {
         // The hit transform is looked up by name under the UMA root. Null is returned when there
         // is no damage source or no name.
-        if ((UnityEngine.Object)this.umaData.umaRoot.transform != (UnityEngine.Object)null && _damageSource != null && _damageSource.getHitTransformName() != null)
+        if (this.umaData.umaRoot.transform != null && _damageSource != null && _damageSource.getHitTransformName() != null)
             return this.umaData.umaRoot.transform.FindInChilds(_damageSource.getHitTransformName());
-        return (Transform)null;
+        return null;
     }
 
     private void SetupRagdollBones(Transform _transform)
@@ -1028,10 +1020,10 @@ public class EModelUMA : EModelPlayer
         Transform t = _transform.FindInChilds("Bip001 Head");
         t.tag = "E_BP_Head";
         RagdollAsset resource = Resources.Load<RagdollAsset>("Entities/kenney");
-        if ((UnityEngine.Object)resource != (UnityEngine.Object)null)
+        if (resource != null)
         {
             resource.AddRagdollComponents(t);
-            Resources.UnloadAsset((UnityEngine.Object)resource);
+            Resources.UnloadAsset(resource);
         }
     }
 
@@ -1046,7 +1038,7 @@ public class EModelUMA : EModelPlayer
         // All ragdoll components are destroyed immediately so fresh ones can be added to the same
         // bones in this frame before colliders are rebound.
         foreach (RagdollWhenHit o in componentsInChildren4)
-            UnityEngine.Object.DestroyImmediate((UnityEngine.Object)o);
+            UnityEngine.Object.DestroyImmediate(o);
         foreach (UnityEngine.Object o in componentsInChildren1)
             UnityEngine.Object.DestroyImmediate(o);
         foreach (UnityEngine.Object o in componentsInChildren3)
@@ -1055,25 +1047,25 @@ public class EModelUMA : EModelPlayer
             UnityEngine.Object.DestroyImmediate(o);
         Transform t = transform.FindInChilds("Bip001 Head");
         RagdollAsset resource = Resources.Load<RagdollAsset>("Entities/kenney");
-        if ((UnityEngine.Object)resource != (UnityEngine.Object)null)
+        if (resource != null)
         {
             resource.AddRagdollComponents(t);
-            Resources.UnloadAsset((UnityEngine.Object)resource);
+            Resources.UnloadAsset(resource);
         }
         physicsBody.BindColliders();
     }
 
     private void umaExpressions()
     {
-        if (!((UnityEngine.Object)this.umaData.animator != (UnityEngine.Object)null))
+        if (this.umaData.animator == null)
             return;
         UMA.PoseTools.UMAExpressionPlayer _expressionPlayer = this.umaData.animator.gameObject.GetComponent<UMA.PoseTools.UMAExpressionPlayer>();
-        if ((UnityEngine.Object)_expressionPlayer != (UnityEngine.Object)null)
+        if (_expressionPlayer != null)
             _expressionPlayer.Reset();
         // Any existing expression player is always destroyed and a new one is added, so settings
         // from a previous build do not carry over.
-        UnityEngine.Object.DestroyImmediate((UnityEngine.Object)_expressionPlayer);
-        if ((UnityEngine.Object)_expressionPlayer == (UnityEngine.Object)null)
+        UnityEngine.Object.DestroyImmediate(_expressionPlayer);
+        if (_expressionPlayer == null)
             _expressionPlayer = this.umaData.animator.gameObject.AddComponent<UMA.PoseTools.UMAExpressionPlayer>();
         _expressionPlayer.overrideMecanimNeck = true;
         _expressionPlayer.overrideMecanimHead = true;
@@ -1088,26 +1080,26 @@ public class EModelUMA : EModelPlayer
         {
             string poseName = UMA.PoseTools.ExpressionPlayer.PoseNames[index];
             // Archetype expression values fill only poses that are still zero on the new player.
-            if (this.archetype.ExpressionData.ExpressionValues.ContainsKey(poseName) && (double)values[index] == 0.0)
+            if (this.archetype.ExpressionData.ExpressionValues.ContainsKey(poseName) && values[index] == 0f)
                 values[index] = this.archetype.ExpressionData.ExpressionValues[poseName];
         }
         _expressionPlayer.Values = values;
         // The animator is rebound so it picks up the expression player's control of neck, head,
         // jaw and eyes.
         this.umaData.animator.Rebind();
-        if (!((UnityEngine.Object)_expressionPlayer != (UnityEngine.Object)null))
+        if (_expressionPlayer == null)
             return;
         if (this.archetype.IsMale)
         {
             // If the generator has no expression set for this gender, the player keeps running
             // without one.
-            if (!((UnityEngine.Object)((UMAGeneratorBuiltin)this.generator).MaleExpressionSet != (UnityEngine.Object)null))
+            if (((UMAGeneratorBuiltin)this.generator).MaleExpressionSet == null)
                 return;
             _expressionPlayer.expressionSet = ((UMAGeneratorBuiltin)this.generator).MaleExpressionSet;
         }
         else
         {
-            if (!((UnityEngine.Object)((UMAGeneratorBuiltin)this.generator).FemaleExpressionSet != (UnityEngine.Object)null))
+            if (((UMAGeneratorBuiltin)this.generator).FemaleExpressionSet == null)
                 return;
             _expressionPlayer.expressionSet = ((UMAGeneratorBuiltin)this.generator).FemaleExpressionSet;
         }
