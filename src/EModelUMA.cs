@@ -111,7 +111,7 @@ public class EModelUMA : EModelPlayer
             umaRecipe.AddDna(this.archetype.Dna);
         else
             umaRecipe.AddDna(this.entityPlayer.playerProfile.Dna);
-        umaRecipe.SetRace(!this.isMale ? this.raceLibrary.GetRace("HumanFemale") : this.raceLibrary.GetRace("HumanMale"));
+        umaRecipe.SetRace(!this.isMale ? this.raceLibrary.GetRace(FemaleRace) : this.raceLibrary.GetRace(MaleRace));
         this.DefineSlots(_ec);
         dynamicAvatar.animationController = ((UMAGeneratorBuiltin)this.generator).suvivorController;
         // The ragdoll, avatar controller and expression setup wait for this callback, because the
@@ -305,24 +305,24 @@ public class EModelUMA : EModelPlayer
     {
         if (this.slotLibrary.ContainsSlot(name))
             return name;
-        string name1 = (!isMale ? "female_" : "male_") + name;
-        if (!this.slotLibrary.ContainsSlot(name1))
-            name1 = "unisex_" + name;
-        if (!this.slotLibrary.ContainsSlot(name1))
-            name1 = string.Empty;
-        return name1;
+        string meshName = (!isMale ? FemalePrefix : MalePrefix) + name;
+        if (!this.slotLibrary.ContainsSlot(meshName))
+            meshName = UnisexPrefix + name;
+        if (!this.slotLibrary.ContainsSlot(meshName))
+            meshName = string.Empty;
+        return meshName;
     }
 
     protected string getOverlayName(bool isMale, string name)
     {
         if (this.overlayLibrary.ContainsOverlay(name))
             return name;
-        string name1 = (!isMale ? "female_" : "male_") + name;
-        if (!this.overlayLibrary.ContainsOverlay(name1))
-            name1 = "unisex_" + name;
-        if (!this.overlayLibrary.ContainsOverlay(name1))
-            name1 = string.Empty;
-        return name1;
+        string overlayName = (!isMale ? FemalePrefix : MalePrefix) + name;
+        if (!this.overlayLibrary.ContainsOverlay(overlayName))
+            overlayName = UnisexPrefix + name;
+        if (!this.overlayLibrary.ContainsOverlay(overlayName))
+            overlayName = string.Empty;
+        return overlayName;
     }
 
     /// <summary>
@@ -372,76 +372,76 @@ public class EModelUMA : EModelPlayer
             PlayerProfile playerProfile = (this.entity as EntityPlayer).playerProfile;
             this.umaData.umaRecipe.ClearDna();
             this.umaData.umaRecipe.AddDna(playerProfile.Dna);
-            int index1 = 0;
+            int headIndex = 0;
             // Slot 8 holds hair and slot 26 holds the beard here. DefineBaseSlots uses slot 2 for
             // the beard instead.
-            int index2 = 8;
-            int index3 = 26;
-            int index4 = 3;
-            int index5 = 4;
-            int index6 = 5;
-            int index7 = 6;
-            int index8 = 1;
+            int hairIndex = 8;
+            int beardIndex = 26;
+            int bodyIndex = 3;
+            int handLIndex = 4;
+            int handRIndex = 5;
+            int footstepIndex = 6;
+            int eyesIndex = 1;
             this.hairColor = playerProfile.HairColor;
             this.skinColor = playerProfile.SkinColor;
             this.eyeColor = playerProfile.EyeColor;
-            SlotData slot1 = this.umaData.umaRecipe.GetSlot(index1);
+            SlotData headSlot = this.umaData.umaRecipe.GetSlot(headIndex);
             // Skin colour goes onto overlay 0 of each body slot that exists. Missing slots are
             // skipped, but an existing slot with no overlays would throw here.
-            if (slot1 != null)
-                slot1.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
-            SlotData slot2 = this.umaData.umaRecipe.GetSlot(index8);
-            if (slot2 != null)
+            if (headSlot != null)
+                headSlot.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
+            SlotData eyesSlot = this.umaData.umaRecipe.GetSlot(eyesIndex);
+            if (eyesSlot != null)
             {
-                OverlayData overlay = slot2.GetOverlay(1);
+                OverlayData overlay = eyesSlot.GetOverlay(1);
                 if (overlay != null)
                     overlay.SetColor(0, playerProfile.EyeColor);
             }
-            SlotData slot3 = this.umaData.umaRecipe.GetSlot(index4);
-            if (slot3 != null)
-                slot3.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
-            SlotData slot4 = this.umaData.umaRecipe.GetSlot(index5);
-            if (slot4 != null)
-                slot4.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
-            SlotData slot5 = this.umaData.umaRecipe.GetSlot(index6);
-            if (slot5 != null)
-                slot5.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
-            SlotData slot6 = this.umaData.umaRecipe.GetSlot(index7);
-            if (slot6 != null)
-                slot6.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
+            SlotData bodySlot = this.umaData.umaRecipe.GetSlot(bodyIndex);
+            if (bodySlot != null)
+                bodySlot.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
+            SlotData handLSlot = this.umaData.umaRecipe.GetSlot(handLIndex);
+            if (handLSlot != null)
+                handLSlot.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
+            SlotData handRSlot = this.umaData.umaRecipe.GetSlot(handRIndex);
+            if (handRSlot != null)
+                handRSlot.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
+            SlotData footstepSlot = this.umaData.umaRecipe.GetSlot(footstepIndex);
+            if (footstepSlot != null)
+                footstepSlot.GetOverlay(0).SetColor(0, playerProfile.SkinColor);
             if (this.slotLibrary.ContainsSlot(playerProfile.HairName))
             {
-                SlotData slot7 = this.slotLibrary.InstantiateSlot(playerProfile.HairName);
+                SlotData hair = this.slotLibrary.InstantiateSlot(playerProfile.HairName);
                 // The hair overlay name is read from the first tag of the slot asset. A hair slot
                 // with no tags is not placed at all.
-                if (slot7 != null && slot7.asset.tags.Length > 0)
+                if (hair != null && hair.asset.tags.Length > 0)
                 {
-                    OverlayData o = this.overlayLibrary.InstantiateOverlay(slot7.asset.tags[0]);
+                    OverlayData o = this.overlayLibrary.InstantiateOverlay(hair.asset.tags[0]);
                     o.SetColor(0, playerProfile.HairColor);
-                    slot7.AddOverlay(o);
-                    this.umaData.umaRecipe.SetSlot(index2, slot7);
+                    hair.AddOverlay(o);
+                    this.umaData.umaRecipe.SetSlot(hairIndex, hair);
                 }
             }
             else
-                this.umaData.umaRecipe.slotDataList[index2] = null;
+                this.umaData.umaRecipe.slotDataList[hairIndex] = null;
             if (this.slotLibrary.ContainsSlot(playerProfile.BeardName))
             {
-                SlotData slot7 = this.slotLibrary.InstantiateSlot(playerProfile.BeardName);
-                if (slot7 != null && slot7.asset.tags.Length > 0)
+                SlotData beard = this.slotLibrary.InstantiateSlot(playerProfile.BeardName);
+                if (beard != null && beard.asset.tags.Length > 0)
                 {
-                    OverlayData o = this.overlayLibrary.InstantiateOverlay(slot7.asset.tags[0]);
+                    OverlayData o = this.overlayLibrary.InstantiateOverlay(beard.asset.tags[0]);
                     o.SetColor(0, playerProfile.HairColor);
-                    slot7.AddOverlay(o);
-                    this.umaData.umaRecipe.SetSlot(index3, slot7);
+                    beard.AddOverlay(o);
+                    this.umaData.umaRecipe.SetSlot(beardIndex, beard);
                 }
             }
             else
-                this.umaData.umaRecipe.slotDataList[index3] = null;
+                this.umaData.umaRecipe.slotDataList[beardIndex] = null;
         }
-        int index9 = 8;
+        int hairSlotIndex = 8;
         // The hair slot is captured before equipment and masks are applied, so the code can tell
         // afterwards whether a mask removed it.
-        SlotData slot8 = this.umaData.umaRecipe.GetSlot(index9);
+        SlotData previousHair = this.umaData.umaRecipe.GetSlot(hairSlotIndex);
         if (this.entity is EntityPlayer)
         {
             EntityPlayer entity = this.entity as EntityPlayer;
@@ -488,7 +488,7 @@ public class EModelUMA : EModelPlayer
             }
             // The alternate hair is applied only when a mask actually removed hair that existed
             // before.
-            if (this.umaData.umaRecipe.GetSlot(index9) == null && slot8 != null)
+            if (this.umaData.umaRecipe.GetSlot(hairSlotIndex) == null && previousHair != null)
             {
                 for (int index1 = 0; index1 < items.Length; ++index1)
                 {
@@ -497,42 +497,42 @@ public class EModelUMA : EModelPlayer
                     {
                         if (forId.UmaSlotData.ShowAltHair)
                         {
-                            if (slot8.asset.slotName.Contains("male_customMale"))
-                                this.umaData.SetSlot(index9, this.slotLibrary.InstantiateSlot(this.getMeshName(isMale, "male_ponyTail01"), new List<OverlayData>()
+                            if (previousHair.asset.slotName.Contains("male_customMale"))
+                                this.umaData.SetSlot(hairSlotIndex, this.slotLibrary.InstantiateSlot(this.getMeshName(isMale, "male_ponyTail01"), new List<OverlayData>()
                     {
                       this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "male_ponyTail01"), this.hairColor)
                     }));
-                            else if (slot8.asset.slotName.Contains("female_modularFemale_haircutBob02"))
-                                this.umaData.SetSlot(index9, this.slotLibrary.InstantiateSlot(this.getMeshName(isMale, "female_modularFemale_haircutBob02"), new List<OverlayData>()
+                            else if (previousHair.asset.slotName.Contains("female_modularFemale_haircutBob02"))
+                                this.umaData.SetSlot(hairSlotIndex, this.slotLibrary.InstantiateSlot(this.getMeshName(isMale, "female_modularFemale_haircutBob02"), new List<OverlayData>()
                     {
                       this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "female_modularFemale_haircutBob02"), this.hairColor)
                     }));
-                            else if (slot8.asset.slotName.Contains("unisex_Modular_TR_Hair_01_standard"))
-                                this.umaData.SetSlot(index9, this.slotLibrary.InstantiateSlot(this.getMeshName(isMale, "unisex_Modular_TR_Hair_01_02_alt"), new List<OverlayData>()
+                            else if (previousHair.asset.slotName.Contains("unisex_Modular_TR_Hair_01_standard"))
+                                this.umaData.SetSlot(hairSlotIndex, this.slotLibrary.InstantiateSlot(this.getMeshName(isMale, "unisex_Modular_TR_Hair_01_02_alt"), new List<OverlayData>()
                     {
                       this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "unisex_Modular_TR_Hair_01_02_alt"), this.hairColor)
                     }));
                             else
                             {
-                                SlotData slot1 = this.umaData.GetSlot(0);
-                                if (slot1 != null && slot1.OverlayCount < 2)
+                                SlotData headSlot = this.umaData.GetSlot(0);
+                                if (headSlot != null && headSlot.OverlayCount < 2)
                                 {
-                                    this.umaData.SetSlot(8, null);
+                                    this.umaData.SetSlot(hairSlotIndex, null);
                                     // Color.cyan in AltHairColor acts as the "unset" marker, and
                                     // the current hair colour is used instead.
-                                    slot1.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.archetype.AltHairColor != Color.cyan ? this.archetype.AltHairColor : this.hairColor));
-                                    this.umaData.SetSlot(0, slot1);
+                                    headSlot.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.archetype.AltHairColor != Color.cyan ? this.archetype.AltHairColor : this.hairColor));
+                                    this.umaData.SetSlot(0, headSlot);
                                 }
                             }
                         }
                         else
                         {
-                            SlotData slot1 = this.umaData.GetSlot(0);
-                            if (slot1 != null && slot1.OverlayCount < 2)
+                            SlotData headSlot = this.umaData.GetSlot(0);
+                            if (headSlot != null && headSlot.OverlayCount < 2)
                             {
-                                this.umaData.SetSlot(8, null);
-                                slot1.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.archetype.AltHairColor != Color.cyan ? this.archetype.AltHairColor : this.hairColor));
-                                this.umaData.SetSlot(0, slot1);
+                                this.umaData.SetSlot(hairSlotIndex, null);
+                                headSlot.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName(isMale, "unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.archetype.AltHairColor != Color.cyan ? this.archetype.AltHairColor : this.hairColor));
+                                this.umaData.SetSlot(0, headSlot);
                             }
                         }
                     }
@@ -550,8 +550,8 @@ public class EModelUMA : EModelPlayer
     protected void DefineBaseSlots(EntityClass _ec)
     {
         this.baseSlots = new Dictionary<int, BaseSlotData>();
-        int num1 = 8;
-        this.umaData.SetSlots(new SlotData[num1 * 4]);
+        int baseSlotCount = 8;
+        this.umaData.SetSlots(new SlotData[baseSlotCount * MAX_LAYERS]);
         for (int index1 = 0; index1 < this.archetype.BaseSlots.Count; ++index1)
         {
             if (this.slotLibrary.ContainsSlot(this.archetype.BaseSlots[index1].Name))
@@ -580,127 +580,127 @@ public class EModelUMA : EModelPlayer
         {
             this.umaData.umaRecipe.ClearDna();
             this.umaData.umaRecipe.AddDna(this.entityPlayer.playerProfile.Dna);
-            int index1 = 0;
-            int index2 = 8;
-            int index3 = 2;
-            int index4 = 3;
-            int index5 = 4;
-            int index6 = 5;
-            int index7 = 6;
-            int index8 = 1;
+            int headIndex = 0;
+            int hairIndex = 8;
+            int beardIndex = 2;
+            int bodyIndex = 3;
+            int handLIndex = 4;
+            int handRIndex = 5;
+            int footstepIndex = 6;
+            int eyesIndex = 1;
             this.hairColor = this.entityPlayer.playerProfile.HairColor;
             this.skinColor = this.entityPlayer.playerProfile.SkinColor;
             this.eyeColor = this.entityPlayer.playerProfile.EyeColor;
-            SlotData slot1 = this.umaData.umaRecipe.GetSlot(index1);
-            if (slot1 != null)
+            SlotData headSlot = this.umaData.umaRecipe.GetSlot(headIndex);
+            if (headSlot != null)
             {
-                slot1.GetOverlay(0).SetColor(0, this.skinColor);
+                headSlot.GetOverlay(0).SetColor(0, this.skinColor);
                 // The baseSlots colours are kept in step with the profile colours, so restoring a
                 // base slot later reproduces the customised look.
-                if (this.baseSlots.ContainsKey(index1))
-                    this.baseSlots[index1].overlayColors[0] = this.skinColor;
+                if (this.baseSlots.ContainsKey(headIndex))
+                    this.baseSlots[headIndex].overlayColors[0] = this.skinColor;
             }
-            SlotData slot2 = this.umaData.umaRecipe.GetSlot(index8);
-            if (slot2 != null)
+            SlotData eyesSlot = this.umaData.umaRecipe.GetSlot(eyesIndex);
+            if (eyesSlot != null)
             {
-                OverlayData overlay = slot2.GetOverlay(1);
+                OverlayData overlay = eyesSlot.GetOverlay(1);
                 if (overlay != null)
                 {
                     overlay.SetColor(0, this.eyeColor);
-                    if (this.baseSlots.ContainsKey(index8))
-                        this.baseSlots[index8].overlayColors[1] = this.eyeColor;
+                    if (this.baseSlots.ContainsKey(eyesIndex))
+                        this.baseSlots[eyesIndex].overlayColors[1] = this.eyeColor;
                 }
             }
-            SlotData slot3 = this.umaData.umaRecipe.GetSlot(index4);
-            if (slot3 != null)
+            SlotData bodySlot = this.umaData.umaRecipe.GetSlot(bodyIndex);
+            if (bodySlot != null)
             {
-                slot3.GetOverlay(0).SetColor(0, this.skinColor);
-                if (this.baseSlots.ContainsKey(index4))
-                    this.baseSlots[index4].overlayColors[0] = this.skinColor;
+                bodySlot.GetOverlay(0).SetColor(0, this.skinColor);
+                if (this.baseSlots.ContainsKey(bodyIndex))
+                    this.baseSlots[bodyIndex].overlayColors[0] = this.skinColor;
             }
-            SlotData slot4 = this.umaData.umaRecipe.GetSlot(index5);
-            if (slot4 != null)
+            SlotData handLSlot = this.umaData.umaRecipe.GetSlot(handLIndex);
+            if (handLSlot != null)
             {
-                slot4.GetOverlay(0).SetColor(0, this.skinColor);
-                if (this.baseSlots.ContainsKey(index5))
-                    this.baseSlots[index5].overlayColors[0] = this.skinColor;
+                handLSlot.GetOverlay(0).SetColor(0, this.skinColor);
+                if (this.baseSlots.ContainsKey(handLIndex))
+                    this.baseSlots[handLIndex].overlayColors[0] = this.skinColor;
             }
-            SlotData slot5 = this.umaData.umaRecipe.GetSlot(index6);
-            if (slot5 != null)
+            SlotData handRSlot = this.umaData.umaRecipe.GetSlot(handRIndex);
+            if (handRSlot != null)
             {
-                slot5.GetOverlay(0).SetColor(0, this.skinColor);
-                if (this.baseSlots.ContainsKey(index6))
-                    this.baseSlots[index6].overlayColors[0] = this.skinColor;
+                handRSlot.GetOverlay(0).SetColor(0, this.skinColor);
+                if (this.baseSlots.ContainsKey(handRIndex))
+                    this.baseSlots[handRIndex].overlayColors[0] = this.skinColor;
             }
-            SlotData slot6 = this.umaData.umaRecipe.GetSlot(index7);
-            if (slot6 != null)
+            SlotData footstepSlot = this.umaData.umaRecipe.GetSlot(footstepIndex);
+            if (footstepSlot != null)
             {
-                slot6.GetOverlay(0).SetColor(0, this.skinColor);
-                if (this.baseSlots.ContainsKey(index7))
-                    this.baseSlots[index7].overlayColors[0] = this.skinColor;
+                footstepSlot.GetOverlay(0).SetColor(0, this.skinColor);
+                if (this.baseSlots.ContainsKey(footstepIndex))
+                    this.baseSlots[footstepIndex].overlayColors[0] = this.skinColor;
             }
             if (this.slotLibrary.ContainsSlot(this.entityPlayer.playerProfile.HairName))
             {
-                SlotData slot7 = this.slotLibrary.InstantiateSlot(this.entityPlayer.playerProfile.HairName);
-                if (slot7 != null && slot7.asset.tags.Length > 0)
+                SlotData hair = this.slotLibrary.InstantiateSlot(this.entityPlayer.playerProfile.HairName);
+                if (hair != null && hair.asset.tags.Length > 0)
                 {
-                    OverlayData o = this.overlayLibrary.InstantiateOverlay(slot7.asset.tags[0]);
+                    OverlayData o = this.overlayLibrary.InstantiateOverlay(hair.asset.tags[0]);
                     o.SetColor(0, this.hairColor);
-                    slot7.AddOverlay(o);
+                    hair.AddOverlay(o);
                     // BaseSlotData is a struct. The copy is edited and stored back, while
                     // overlayColors is an array and can be changed in place through the
                     // dictionary.
-                    if (!this.baseSlots.ContainsKey(index2))
+                    if (!this.baseSlots.ContainsKey(hairIndex))
                     {
-                        this.baseSlots[index2] = new BaseSlotData(XMLData.Item.EnumEquipmentSlot.Head, slot7.asset.slotName, slot7.asset.tags[0], this.hairColor, 1);
+                        this.baseSlots[hairIndex] = new BaseSlotData(XMLData.Item.EnumEquipmentSlot.Head, hair.asset.slotName, hair.asset.tags[0], this.hairColor, 1);
                     }
                     else
                     {
-                        BaseSlotData hairSlot = this.baseSlots[index2];
-                        hairSlot.meshName = slot7.asset.slotName;
+                        BaseSlotData hairSlot = this.baseSlots[hairIndex];
+                        hairSlot.meshName = hair.asset.slotName;
                         hairSlot.overlayNames[0] = o.asset.overlayName;
-                        this.baseSlots[index2] = hairSlot;
-                        this.baseSlots[index2].overlayColors[0] = this.hairColor;
+                        this.baseSlots[hairIndex] = hairSlot;
+                        this.baseSlots[hairIndex].overlayColors[0] = this.hairColor;
                     }
-                    this.umaData.umaRecipe.SetSlot(index2, slot7);
+                    this.umaData.umaRecipe.SetSlot(hairIndex, hair);
                 }
             }
             else
             {
-                this.umaData.umaRecipe.slotDataList[index2] = null;
-                if (this.baseSlots.ContainsKey(index2))
-                    this.baseSlots.Remove(index2);
+                this.umaData.umaRecipe.slotDataList[hairIndex] = null;
+                if (this.baseSlots.ContainsKey(hairIndex))
+                    this.baseSlots.Remove(hairIndex);
             }
             // The beard is applied only for male profiles. Otherwise slot 2 is cleared and its
             // base record is dropped.
             if (this.slotLibrary.ContainsSlot(this.entityPlayer.playerProfile.BeardName) && this.entityPlayer.playerProfile.IsMale)
             {
-                SlotData slot7 = this.slotLibrary.InstantiateSlot(this.entityPlayer.playerProfile.BeardName);
-                if (slot7 != null && slot7.asset.tags.Length > 0)
+                SlotData beard = this.slotLibrary.InstantiateSlot(this.entityPlayer.playerProfile.BeardName);
+                if (beard != null && beard.asset.tags.Length > 0)
                 {
-                    OverlayData o = this.overlayLibrary.InstantiateOverlay(slot7.asset.tags[0]);
+                    OverlayData o = this.overlayLibrary.InstantiateOverlay(beard.asset.tags[0]);
                     o.SetColor(0, this.hairColor);
-                    slot7.AddOverlay(o);
-                    if (!this.baseSlots.ContainsKey(index3))
+                    beard.AddOverlay(o);
+                    if (!this.baseSlots.ContainsKey(beardIndex))
                     {
-                        this.baseSlots[index3] = new BaseSlotData(XMLData.Item.EnumEquipmentSlot.Face, slot7.asset.slotName, slot7.asset.tags[0], this.hairColor, 0);
+                        this.baseSlots[beardIndex] = new BaseSlotData(XMLData.Item.EnumEquipmentSlot.Face, beard.asset.slotName, beard.asset.tags[0], this.hairColor, 0);
                     }
                     else
                     {
-                        BaseSlotData beardSlot = this.baseSlots[index3];
-                        beardSlot.meshName = slot7.asset.slotName;
+                        BaseSlotData beardSlot = this.baseSlots[beardIndex];
+                        beardSlot.meshName = beard.asset.slotName;
                         beardSlot.overlayNames[0] = o.asset.overlayName;
-                        this.baseSlots[index3] = beardSlot;
-                        this.baseSlots[index3].overlayColors[0] = this.hairColor;
+                        this.baseSlots[beardIndex] = beardSlot;
+                        this.baseSlots[beardIndex].overlayColors[0] = this.hairColor;
                     }
-                    this.umaData.umaRecipe.SetSlot(index3, slot7);
+                    this.umaData.umaRecipe.SetSlot(beardIndex, beard);
                 }
             }
             else
             {
-                this.umaData.umaRecipe.slotDataList[index3] = null;
-                if (this.baseSlots.ContainsKey(index3))
-                    this.baseSlots.Remove(index3);
+                this.umaData.umaRecipe.slotDataList[beardIndex] = null;
+                if (this.baseSlots.ContainsKey(beardIndex))
+                    this.baseSlots.Remove(beardIndex);
             }
         }
         // Every recorded base slot is reapplied through SetEquipmentSlot, so its overlays and
@@ -727,24 +727,24 @@ public class EModelUMA : EModelPlayer
         string key = string.Format("Player_{0}", _slotName);
         if (!_ec.Properties.Values.ContainsKey(key))
             return;
-        int int32 = int.Parse(_ec.Properties.Values[key]);
-        string str1 = _ec.Properties.Params1[key];
-        string str2 = _ec.Properties.Params2[key];
+        int layer = int.Parse(_ec.Properties.Values[key]);
+        string mesh = _ec.Properties.Params1[key];
+        string overlay = _ec.Properties.Params2[key];
         if (_slotName.Contains("Hair") || _slotName.Contains("Outer") || (_slotName.Contains("Beard") || _slotName.Contains("Tat")))
         {
             if (_slotName.Contains("Hair") || _slotName.Contains("Tat"))
-                _baseSlotData.Add((int)_es + _baseSlotCount * int32, new BaseSlotData(_es, str1, str2, this.hairColor, int32));
+                _baseSlotData.Add((int)_es + _baseSlotCount * layer, new BaseSlotData(_es, mesh, overlay, this.hairColor, layer));
             else if (_slotName.Contains("Outer"))
-                _baseSlotData.Add((int)_es + _baseSlotCount * int32, new BaseSlotData(_es, str1, new string[2]
+                _baseSlotData.Add((int)_es + _baseSlotCount * layer, new BaseSlotData(_es, mesh, new string[2]
                 {
-          str2,
+          overlay,
           "Eye_Detail"
-                }, new Color[2]{ Color.white, this.eyeColor }, int32));
+                }, new Color[2]{ Color.white, this.eyeColor }, layer));
             else
-                _baseSlotData.Add((int)_es + _baseSlotCount * int32, new BaseSlotData(_es, str1, str2, int32));
+                _baseSlotData.Add((int)_es + _baseSlotCount * layer, new BaseSlotData(_es, mesh, overlay, layer));
         }
         else
-            _baseSlotData.Add((int)_es + _baseSlotCount * int32, new BaseSlotData(_es, str1, str2, this.skinColor, int32));
+            _baseSlotData.Add((int)_es + _baseSlotCount * layer, new BaseSlotData(_es, mesh, overlay, this.skinColor, layer));
     }
 
     public void ClearEquipmentSlot(XMLData.Item.EnumEquipmentSlot equipSlot, int layer)
@@ -806,10 +806,10 @@ public class EModelUMA : EModelPlayer
       bool showBeard,
       bool showHead)
     {
-        Color[] colors1 = new Color[colors.Length];
+        Color[] colorValues = new Color[colors.Length];
         for (int index = 0; index < colors.Length; ++index)
-            colors1[index] = this.getColorFromString(colors[index]);
-        this.SetEquipmentSlot(equipSlot, mesh, overlays, colors1, layer, false, showHair, showBeard, showHead);
+            colorValues[index] = this.getColorFromString(colors[index]);
+        this.SetEquipmentSlot(equipSlot, mesh, overlays, colorValues, layer, false, showHair, showBeard, showHead);
     }
 
     public void SetEquipmentSlot(
@@ -846,44 +846,44 @@ public class EModelUMA : EModelPlayer
       bool showBeard,
       bool showHead)
     {
-        int num1 = 8;
+        int baseSlotCount = 8;
         // Slot index is equipSlot + 8 * layer, so layers occupy consecutive bands of 8 in the
         // 32-entry slot array. For example, equipSlot 0 on layer 2 gives index 16, and 8 * 4
         // layers gives 32 slots in total.
-        int index1 = (int)equipSlot + num1 * layer;
+        int slotIndex = (int)equipSlot + baseSlotCount * layer;
         string name = !baseMesh && !_mesh.Equals("null") ? this.getMeshName(_mesh) : _mesh;
         // The literal string "null" means no mesh should be instantiated. The existing slot at
-        // index1 is kept, and only its overlays are rebuilt below.
+        // slotIndex is kept, and only its overlays are rebuilt below.
         if (!name.Equals("null"))
         {
             // A mesh name that resolves to nothing, or is missing from the library, returns
             // without dirtying the UMA or setting equipmentChanged.
             if (this.slotLibrary.ContainsSlot(name))
             {
-                this.umaData.SetSlot(index1, this.slotLibrary.InstantiateSlot(name));
+                this.umaData.SetSlot(slotIndex, this.slotLibrary.InstantiateSlot(name));
                 // Slot 8 holds the base hair. Headgear worn above the base layer either swaps the
                 // hair for a short alternative or hides it and paints the hair overlay onto slot 0
                 // instead.
                 if (equipSlot == XMLData.Item.EnumEquipmentSlot.Head && layer > 0 && !baseMesh && this.baseSlots.ContainsKey(8))
                 {
-                    int index2 = 8;
-                    EModelUMA.BaseSlotData baseSlotData = this.baseSlots[index2];
+                    int hairIndex = 8;
+                    EModelUMA.BaseSlotData baseSlotData = this.baseSlots[hairIndex];
                     if (baseSlotData.meshName != null)
                     {
                         if (showHair)
                         {
                             if (baseSlotData.meshName.Contains("male_customMale"))
-                                this.umaData.SetSlot(index2, this.slotLibrary.InstantiateSlot(this.getMeshName("male_ponyTail01"), new List<OverlayData>()
+                                this.umaData.SetSlot(hairIndex, this.slotLibrary.InstantiateSlot(this.getMeshName("male_ponyTail01"), new List<OverlayData>()
                 {
                   this.overlayLibrary.InstantiateOverlay(this.getOverlayName("male_ponyTail01"), this.hairColor)
                 }));
                             else if (baseSlotData.meshName.Contains("female_modularFemale_haircutBob02"))
-                                this.umaData.SetSlot(index2, this.slotLibrary.InstantiateSlot(this.getMeshName("female_modularFemale_haircutBob02"), new List<OverlayData>()
+                                this.umaData.SetSlot(hairIndex, this.slotLibrary.InstantiateSlot(this.getMeshName("female_modularFemale_haircutBob02"), new List<OverlayData>()
                 {
                   this.overlayLibrary.InstantiateOverlay(this.getOverlayName("female_modularFemale_haircutBob02"), this.hairColor)
                 }));
                             else if (baseSlotData.meshName.Contains("unisex_Modular_TR_Hair_01_standard"))
-                                this.umaData.SetSlot(index2, this.slotLibrary.InstantiateSlot(this.getMeshName("unisex_Modular_TR_Hair_01_02_alt"), new List<OverlayData>()
+                                this.umaData.SetSlot(hairIndex, this.slotLibrary.InstantiateSlot(this.getMeshName("unisex_Modular_TR_Hair_01_02_alt"), new List<OverlayData>()
                 {
                   this.overlayLibrary.InstantiateOverlay(this.getOverlayName("unisex_Modular_TR_Hair_01_02_alt"), this.hairColor)
                 }));
@@ -894,7 +894,7 @@ public class EModelUMA : EModelPlayer
                                 // the hair overlay on slot 0 more than once.
                                 if (slot != null && slot.OverlayCount < 2)
                                 {
-                                    this.umaData.SetSlot(8, null);
+                                    this.umaData.SetSlot(hairIndex, null);
                                     slot.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName("unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.hairColor));
                                     this.umaData.SetSlot(0, slot);
                                 }
@@ -905,7 +905,7 @@ public class EModelUMA : EModelPlayer
                             SlotData slot = this.umaData.GetSlot(0);
                             if (slot != null && slot.OverlayCount < 2)
                             {
-                                this.umaData.SetSlot(8, null);
+                                this.umaData.SetSlot(hairIndex, null);
                                 slot.AddOverlay(this.overlayLibrary.InstantiateOverlay(this.getOverlayName("unisex_HumanMaleBase00_Hair_WhiteShadowEyebrow"), this.hairColor));
                                 this.umaData.SetSlot(0, slot);
                             }
@@ -921,11 +921,11 @@ public class EModelUMA : EModelPlayer
             for (int index2 = 0; index2 < overlays.Length; ++index2)
                 overlays[index2] = this.getOverlayName(overlays[index2]);
         }
-        // If name is "null" and nothing was ever placed at index1, slot1 is null here and the
-        // OverlayCount access throws.
-        SlotData slot1 = this.umaData.GetSlot(index1);
-        if (slot1.OverlayCount > 0)
-            this.umaData.GetSlot(index1).GetOverlayList().Clear();
+        // If name is "null" and nothing was ever placed at slotIndex, targetSlot is null here and
+        // the OverlayCount access throws.
+        SlotData targetSlot = this.umaData.GetSlot(slotIndex);
+        if (targetSlot.OverlayCount > 0)
+            this.umaData.GetSlot(slotIndex).GetOverlayList().Clear();
         for (int index2 = 0; index2 < overlays.Length; ++index2)
         {
             if (this.overlayLibrary.ContainsOverlay(overlays[index2]))
@@ -934,9 +934,9 @@ public class EModelUMA : EModelPlayer
                 // default. Overlays whose colour array is shorter than the name array also fall
                 // back to the default.
                 if (index2 < colors.Length && colors[index2] != Color.clear)
-                    slot1.AddOverlay(this.overlayLibrary.InstantiateOverlay(overlays[index2], colors[index2]));
+                    targetSlot.AddOverlay(this.overlayLibrary.InstantiateOverlay(overlays[index2], colors[index2]));
                 else
-                    slot1.AddOverlay(this.overlayLibrary.InstantiateOverlay(overlays[index2]));
+                    targetSlot.AddOverlay(this.overlayLibrary.InstantiateOverlay(overlays[index2]));
             }
         }
         // The mesh is rebuilt only when a real mesh was set. A "null" mesh only changes overlays,
@@ -958,26 +958,26 @@ public class EModelUMA : EModelPlayer
     /// </summary>
     protected string getMeshName(string name)
     {
-        string str = (!this.isMale ? "female_" : "male_") + name;
-        if (name.StartsWith("male_") || name.StartsWith("female_") || name.StartsWith("unisex_"))
-            str = name;
-        else if (!this.slotLibrary.ContainsSlot(str))
-            str = "unisex_" + name;
-        if (!this.slotLibrary.ContainsSlot(str))
-            str = string.Empty;
-        return str;
+        string meshName = (!this.isMale ? FemalePrefix : MalePrefix) + name;
+        if (name.StartsWith(MalePrefix) || name.StartsWith(FemalePrefix) || name.StartsWith(UnisexPrefix))
+            meshName = name;
+        else if (!this.slotLibrary.ContainsSlot(meshName))
+            meshName = UnisexPrefix + name;
+        if (!this.slotLibrary.ContainsSlot(meshName))
+            meshName = string.Empty;
+        return meshName;
     }
 
     protected string getOverlayName(string name)
     {
-        string str = (!this.isMale ? "female_" : "male_") + name;
-        if (name.StartsWith("male_") || name.StartsWith("female_") || name.StartsWith("unisex_"))
-            str = name;
-        else if (!this.overlayLibrary.ContainsOverlay(str))
-            str = "unisex_" + name;
-        if (!this.overlayLibrary.ContainsOverlay(str))
-            str = string.Empty;
-        return str;
+        string overlayName = (!this.isMale ? FemalePrefix : MalePrefix) + name;
+        if (name.StartsWith(MalePrefix) || name.StartsWith(FemalePrefix) || name.StartsWith(UnisexPrefix))
+            overlayName = name;
+        else if (!this.overlayLibrary.ContainsOverlay(overlayName))
+            overlayName = UnisexPrefix + name;
+        if (!this.overlayLibrary.ContainsOverlay(overlayName))
+            overlayName = string.Empty;
+        return overlayName;
     }
 
     protected Color getColorFromString(string color)
@@ -1031,19 +1031,19 @@ public class EModelUMA : EModelPlayer
     {
         base.restoreTPose(physicsBody);
         Transform transform = this.umaData.umaRoot.transform;
-        Collider[] componentsInChildren1 = transform.GetComponentsInChildren<Collider>();
-        Rigidbody[] componentsInChildren2 = transform.GetComponentsInChildren<Rigidbody>();
-        CharacterJoint[] componentsInChildren3 = transform.GetComponentsInChildren<CharacterJoint>();
-        RagdollWhenHit[] componentsInChildren4 = transform.GetComponentsInChildren<RagdollWhenHit>();
+        Collider[] colliders = transform.GetComponentsInChildren<Collider>();
+        Rigidbody[] rigidbodies = transform.GetComponentsInChildren<Rigidbody>();
+        CharacterJoint[] joints = transform.GetComponentsInChildren<CharacterJoint>();
+        RagdollWhenHit[] ragdollHandlers = transform.GetComponentsInChildren<RagdollWhenHit>();
         // All ragdoll components are destroyed immediately so fresh ones can be added to the same
         // bones in this frame before colliders are rebound.
-        foreach (RagdollWhenHit o in componentsInChildren4)
+        foreach (RagdollWhenHit o in ragdollHandlers)
             UnityEngine.Object.DestroyImmediate(o);
-        foreach (UnityEngine.Object o in componentsInChildren1)
+        foreach (UnityEngine.Object o in colliders)
             UnityEngine.Object.DestroyImmediate(o);
-        foreach (UnityEngine.Object o in componentsInChildren3)
+        foreach (UnityEngine.Object o in joints)
             UnityEngine.Object.DestroyImmediate(o);
-        foreach (UnityEngine.Object o in componentsInChildren2)
+        foreach (UnityEngine.Object o in rigidbodies)
             UnityEngine.Object.DestroyImmediate(o);
         Transform t = transform.FindInChilds("Bip001 Head");
         RagdollAsset resource = Resources.Load<RagdollAsset>("Entities/kenney");
