@@ -230,8 +230,7 @@ public class OcclusionManager
         {
             foreach (KeyValuePair<Vector3i, OccluderVolume> kvp in occluders)
             {
-                bool val;
-                val = kvp.Value.Enable(true); // every volume renders until an update tests it
+                kvp.Value.Enable(true); // every volume renders until an update tests it
             }
         }
     }
@@ -281,7 +280,7 @@ public class OcclusionManager
             {
                 foreach (KeyValuePair<Vector3i, OccluderVolume> kvp in occluders)
                 {
-                    bool result = kvp.Value.Enable(true);
+                    kvp.Value.Enable(true);
                 }
                 occluders.Clear();
             }
@@ -385,7 +384,7 @@ public class OcclusionManager
             {
                 // Layers are turned back on before the volume is forgotten so the chunk is not
                 // left hidden.
-                bool val = ov.Enable(true);
+                ov.Enable(true);
                 occluders.Remove(_worldPos);
             }
         }
@@ -463,26 +462,26 @@ public class OcclusionManager
             {
 
 
-            int val = GameManager.Instance.World.GetHeight(Mathf.FloorToInt(rayOrigin.x), Mathf.FloorToInt(rayOrigin.z));
+            int height = GameManager.Instance.World.GetHeight(Mathf.FloorToInt(rayOrigin.x), Mathf.FloorToInt(rayOrigin.z));
             Vector3 t1 = rayOrigin;
-            t1.y = val;
+            t1.y = height;
             Vector3 t2 = rayOrigin + Vector3.up * 16.0f;
 
             Debug.DrawLine(t1, t2, Color.blue, 1.0f, true);
 
 
-                val = GameManager.Instance.World.GetHeight(Mathf.FloorToInt(rayOrigin.x + 16.0f), Mathf.FloorToInt(rayOrigin.z));
+                height = GameManager.Instance.World.GetHeight(Mathf.FloorToInt(rayOrigin.x + 16.0f), Mathf.FloorToInt(rayOrigin.z));
                 t1 = rayOrigin;
-                t1.y = val;
+                t1.y = height;
                 t1.x = t1.x + 16.0f;
                 t2 = rayOrigin + Vector3.up * 16.0f + Vector3.right * 16.0f;
 
                 Debug.DrawLine(t1, t2, Color.blue, 1.0f, true);
 
 
-                val = GameManager.Instance.World.GetHeight(Mathf.FloorToInt(rayOrigin.x + 16.0f), Mathf.FloorToInt(rayOrigin.z + 16.0f));
+                height = GameManager.Instance.World.GetHeight(Mathf.FloorToInt(rayOrigin.x + 16.0f), Mathf.FloorToInt(rayOrigin.z + 16.0f));
                 t1 = rayOrigin;
-                t1.y = val;
+                t1.y = height;
                 t1.x = t1.x + 16.0f;
                 t1.z = t1.z + 16.0f;
                 t2 = rayOrigin + Vector3.up * 16.0f + Vector3.right * 16.0f + Vector3.forward * 16.0f;
@@ -490,9 +489,9 @@ public class OcclusionManager
                 Debug.DrawLine(t1, t2, Color.blue, 1.0f, true);
 
 
-                val = GameManager.Instance.World.GetHeight(Mathf.FloorToInt(rayOrigin.x), Mathf.FloorToInt(rayOrigin.z + 16.0f));
+                height = GameManager.Instance.World.GetHeight(Mathf.FloorToInt(rayOrigin.x), Mathf.FloorToInt(rayOrigin.z + 16.0f));
                 t1 = rayOrigin;
-                t1.y = val;
+                t1.y = height;
                 t1.z = t1.z + 16.0f;
                 t2 = rayOrigin + Vector3.up * 16.0f + Vector3.forward * 16.0f;
 
@@ -729,12 +728,12 @@ public class OcclusionManager
 
         // Both flags take the combined result, so any trigger runs the depth clear and full
         // occlusion tests below.
-        bool updateRequir = positionUpdate || orientationUpdate;
+        bool updateRequired = positionUpdate || orientationUpdate;
 
-        positionUpdate = updateRequir;
-        orientationUpdate = updateRequir;
+        positionUpdate = updateRequired;
+        orientationUpdate = updateRequired;
 
-        if (updateRequir)
+        if (updateRequired)
         {
             Init();
 
@@ -814,7 +813,7 @@ public class OcclusionManager
                     {
                         // Close volumes are always rendered. HandleVolume runs here for its
                         // depth-buffer writes, and its result is ignored.
-                        bool result = HandleVolume(kvp.Value, pss);
+                        HandleVolume(kvp.Value, pss);
                         if (kvp.Value.Enable(true) == false)
                         {
                             pendingRemove.Add(kvp.Key);

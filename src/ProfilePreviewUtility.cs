@@ -24,9 +24,9 @@ public class ProfilePreviewUtility
     private GameObject m_charGeneratorGameObject;
     private Animator m_animatorComponent;
 
-    private const string PREVIEW_FEMALE_PROFILE_SDF_PATH = "female_";
-    private const string PREVIEW_MALE_PROFILE_SDF_PATH = "male_";
-    private const string PREVIEW_UNISEX_PROFILE_SDF_PATH = "unisex_";
+    private const string FEMALE_PREFIX = "female_";
+    private const string MALE_PREFIX = "male_";
+    private const string UNISEX_PREFIX = "unisex_";
 
 
     public RenderTexture RenderTexture;
@@ -109,9 +109,9 @@ public class ProfilePreviewUtility
         if (m_slotLibrary.ContainsSlot(name))
             return name;
 
-        string meshName = (isMale ? PREVIEW_MALE_PROFILE_SDF_PATH : PREVIEW_FEMALE_PROFILE_SDF_PATH) + name;
+        string meshName = (isMale ? MALE_PREFIX : FEMALE_PREFIX) + name;
         if (!m_slotLibrary.ContainsSlot(meshName))
-            meshName = PREVIEW_UNISEX_PROFILE_SDF_PATH + name;
+            meshName = UNISEX_PREFIX + name;
         if (!m_slotLibrary.ContainsSlot(meshName))
             meshName = string.Empty;
         return meshName;
@@ -126,9 +126,9 @@ public class ProfilePreviewUtility
         if (m_overlayLibrary.ContainsOverlay(name))
             return name;
 
-        var overlayName = (isMale ? PREVIEW_MALE_PROFILE_SDF_PATH : PREVIEW_FEMALE_PROFILE_SDF_PATH) + name;
+        var overlayName = (isMale ? MALE_PREFIX : FEMALE_PREFIX) + name;
         if (!m_overlayLibrary.ContainsOverlay(overlayName))
-            overlayName = PREVIEW_UNISEX_PROFILE_SDF_PATH + name;
+            overlayName = UNISEX_PREFIX + name;
         if (!m_overlayLibrary.ContainsOverlay(overlayName))
             overlayName = string.Empty;
         return overlayName;
@@ -340,8 +340,7 @@ public class ProfilePreviewUtility
         UMAGeneratorBuiltin umaGenerator = m_umaGenerator as UMAGeneratorBuiltin;
         umaDynamicAvatar.animationController = umaGenerator.characterPreviewController;
         // This handler is added on every generation and removed when it runs.
-        umaDynamicAvatar.umaData.OnCharacterCreated +=
-            new Action<UMAData>(OnUMAGenerated);
+        umaDynamicAvatar.umaData.OnCharacterCreated += OnUMAGenerated;
         umaDynamicAvatar.UpdateNewRace();
     }
     void OnUMAGenerated(UMAData umaData)
@@ -395,7 +394,7 @@ public class ProfilePreviewUtility
 
         // This uses the umaData field, not the avatar's data the handler was attached to. If the
         // two differ, the handler is not removed.
-        umaData.OnCharacterCreated -= new Action<UMAData>(OnUMAGenerated);
+        umaData.OnCharacterCreated -= OnUMAGenerated;
 
     }
 
