@@ -338,31 +338,31 @@ public class EModelUMA : EModelPlayer
         // The slot array is reset to 32 entries (8 slots × MAX_LAYERS) so equipment removed since
         // the last build does not linger.
         this.umaData.SetSlots(new SlotData[32]);
-        for (int index1 = 0; index1 < this.archetype.BaseSlots.Count; ++index1)
+        for (int i = 0; i < this.archetype.BaseSlots.Count; ++i)
         {
-            string name = this.getMeshName(this.archetype.IsMale, this.archetype.BaseSlots[index1].Name);
+            string name = this.getMeshName(this.archetype.IsMale, this.archetype.BaseSlots[i].Name);
             if (name != string.Empty)
             {
                 SlotData slotData = this.slotLibrary.InstantiateSlot(name);
-                for (int index2 = 0; index2 < this.archetype.BaseSlots[index1].Textures.Count; ++index2)
+                for (int k = 0; k < this.archetype.BaseSlots[i].Textures.Count; ++k)
                 {
-                    string name1 = this.getOverlayName(this.archetype.IsMale, this.archetype.BaseSlots[index1].Textures[index2]);
-                    if (name1 != string.Empty)
+                    string overlayName = this.getOverlayName(this.archetype.IsMale, this.archetype.BaseSlots[i].Textures[k]);
+                    if (overlayName != string.Empty)
                     {
-                        OverlayData o = this.overlayLibrary.InstantiateOverlay(name1);
-                        o.SetColor(0, this.archetype.BaseSlots[index1].Colors[index2]);
+                        OverlayData o = this.overlayLibrary.InstantiateOverlay(overlayName);
+                        o.SetColor(0, this.archetype.BaseSlots[i].Colors[k]);
                         slotData.AddOverlay(o);
                     }
                 }
                 // The cached hair, skin and eye colours are taken from the inner-layer base slots.
                 // Eye colour uses the second colour, and only when at least two colours exist.
-                if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner)
-                    this.hairColor = this.archetype.BaseSlots[index1].Colors[0];
-                else if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Chest && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner)
-                    this.skinColor = this.archetype.BaseSlots[index1].Colors[0];
-                else if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Eyes && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner && this.archetype.BaseSlots[index1].Colors.Count > 1)
-                    this.eyeColor = this.archetype.BaseSlots[index1].Colors[1];
-                this.umaData.umaRecipe.SetSlot(this.archetype.BaseSlots[index1].Index, slotData);
+                if (this.archetype.BaseSlots[i].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head && this.archetype.BaseSlots[i].EquipmentLayer == EquipmentLayers.Inner)
+                    this.hairColor = this.archetype.BaseSlots[i].Colors[0];
+                else if (this.archetype.BaseSlots[i].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Chest && this.archetype.BaseSlots[i].EquipmentLayer == EquipmentLayers.Inner)
+                    this.skinColor = this.archetype.BaseSlots[i].Colors[0];
+                else if (this.archetype.BaseSlots[i].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Eyes && this.archetype.BaseSlots[i].EquipmentLayer == EquipmentLayers.Inner && this.archetype.BaseSlots[i].Colors.Count > 1)
+                    this.eyeColor = this.archetype.BaseSlots[i].Colors[1];
+                this.umaData.umaRecipe.SetSlot(this.archetype.BaseSlots[i].Index, slotData);
             }
         }
         // Profile DNA replaces the archetype DNA only for customisable archetypes on player
@@ -446,42 +446,42 @@ public class EModelUMA : EModelPlayer
         {
             EntityPlayer entity = this.entity as EntityPlayer;
             ItemValue[] items = entity.equipment.GetItems();
-            for (int index1 = 0; index1 < items.Length; ++index1)
+            for (int i = 0; i < items.Length; ++i)
             {
-                if (items[index1] != null)
+                if (items[i] != null)
                 {
-                    ItemClass forId = ItemClass.GetForId(items[index1].type);
-                    if (forId != null && forId.UmaSlotData != null)
+                    ItemClass itemClass = ItemClass.GetForId(items[i].type);
+                    if (itemClass != null && itemClass.UmaSlotData != null)
                     {
-                        string name = this.getMeshName(isMale, forId.UmaSlotData.Name);
+                        string name = this.getMeshName(isMale, itemClass.UmaSlotData.Name);
                         if (name != string.Empty)
                         {
                             SlotData slotData = this.slotLibrary.InstantiateSlot(name);
-                            for (int index2 = 0; index2 < forId.UmaSlotData.Textures.Count; ++index2)
+                            for (int k = 0; k < itemClass.UmaSlotData.Textures.Count; ++k)
                             {
-                                string name1 = this.getOverlayName(isMale, forId.UmaSlotData.Textures[index2]);
-                                if (name1 != string.Empty)
+                                string overlayName = this.getOverlayName(isMale, itemClass.UmaSlotData.Textures[k]);
+                                if (overlayName != string.Empty)
                                 {
-                                    OverlayData o = this.overlayLibrary.InstantiateOverlay(name1);
-                                    o.SetColor(0, this.getColorFromString(forId.UmaSlotData.Colors[index2]));
+                                    OverlayData o = this.overlayLibrary.InstantiateOverlay(overlayName);
+                                    o.SetColor(0, this.getColorFromString(itemClass.UmaSlotData.Colors[k]));
                                     slotData.AddOverlay(o);
                                 }
                             }
-                            this.umaData.umaRecipe.SetSlot(forId.UmaSlotData.Index, slotData);
+                            this.umaData.umaRecipe.SetSlot(itemClass.UmaSlotData.Index, slotData);
                         }
                     }
                 }
             }
             // Masks are applied only after all equipment slots are set, so a mask from one item
             // can clear a slot filled by another.
-            for (int index1 = 0; index1 < items.Length; ++index1)
+            for (int i = 0; i < items.Length; ++i)
             {
-                ItemClass forId = items[index1] != null ? ItemClass.GetForId(items[index1].type) : null;
-                if (forId != null && forId.UmaSlotData != null)
+                ItemClass itemClass = items[i] != null ? ItemClass.GetForId(items[i].type) : null;
+                if (itemClass != null && itemClass.UmaSlotData != null)
                 {
-                    for (int index2 = 0; index2 < forId.UmaSlotData.Masks.Count; ++index2)
+                    for (int k = 0; k < itemClass.UmaSlotData.Masks.Count; ++k)
                     {
-                        UMASlot.Mask mask = forId.UmaSlotData.Masks[index2];
+                        UMASlot.Mask mask = itemClass.UmaSlotData.Masks[k];
                         this.umaData.umaRecipe.SetSlot(mask.Index, null);
                     }
                 }
@@ -490,12 +490,12 @@ public class EModelUMA : EModelPlayer
             // before.
             if (this.umaData.umaRecipe.GetSlot(hairSlotIndex) == null && previousHair != null)
             {
-                for (int index1 = 0; index1 < items.Length; ++index1)
+                for (int i = 0; i < items.Length; ++i)
                 {
-                    ItemClass forId = items[index1] != null ? ItemClass.GetForId(items[index1].type) : null;
-                    if (forId != null && forId.UmaSlotData != null && forId.UmaSlotData.EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head)
+                    ItemClass itemClass = items[i] != null ? ItemClass.GetForId(items[i].type) : null;
+                    if (itemClass != null && itemClass.UmaSlotData != null && itemClass.UmaSlotData.EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head)
                     {
-                        if (forId.UmaSlotData.ShowAltHair)
+                        if (itemClass.UmaSlotData.ShowAltHair)
                         {
                             if (previousHair.asset.slotName.Contains("male_customMale"))
                                 this.umaData.SetSlot(hairSlotIndex, this.slotLibrary.InstantiateSlot(this.getMeshName(isMale, "male_ponyTail01"), new List<OverlayData>()
@@ -552,28 +552,28 @@ public class EModelUMA : EModelPlayer
         this.baseSlots = new Dictionary<int, BaseSlotData>();
         int baseSlotCount = 8;
         this.umaData.SetSlots(new SlotData[baseSlotCount * MAX_LAYERS]);
-        for (int index1 = 0; index1 < this.archetype.BaseSlots.Count; ++index1)
+        for (int i = 0; i < this.archetype.BaseSlots.Count; ++i)
         {
-            if (this.slotLibrary.ContainsSlot(this.archetype.BaseSlots[index1].Name))
+            if (this.slotLibrary.ContainsSlot(this.archetype.BaseSlots[i].Name))
             {
-                SlotData slotData = this.slotLibrary.InstantiateSlot(this.archetype.BaseSlots[index1].Name);
-                for (int index2 = 0; index2 < this.archetype.BaseSlots[index1].Textures.Count; ++index2)
+                SlotData slotData = this.slotLibrary.InstantiateSlot(this.archetype.BaseSlots[i].Name);
+                for (int k = 0; k < this.archetype.BaseSlots[i].Textures.Count; ++k)
                 {
-                    if (this.overlayLibrary.ContainsOverlay(this.archetype.BaseSlots[index1].Textures[index2]))
+                    if (this.overlayLibrary.ContainsOverlay(this.archetype.BaseSlots[i].Textures[k]))
                     {
-                        OverlayData o = this.overlayLibrary.InstantiateOverlay(this.archetype.BaseSlots[index1].Textures[index2]);
-                        o.SetColor(0, this.archetype.BaseSlots[index1].Colors[index2]);
+                        OverlayData o = this.overlayLibrary.InstantiateOverlay(this.archetype.BaseSlots[i].Textures[k]);
+                        o.SetColor(0, this.archetype.BaseSlots[i].Colors[k]);
                         slotData.AddOverlay(o);
                     }
                 }
-                this.umaData.umaRecipe.SetSlot(this.archetype.BaseSlots[index1].Index, slotData);
-                this.baseSlots[this.archetype.BaseSlots[index1].Index] = new BaseSlotData(this.archetype.BaseSlots[index1].EquipmentSlot, this.archetype.BaseSlots[index1].Name, this.archetype.BaseSlots[index1].Textures, this.archetype.BaseSlots[index1].Colors, (int)this.archetype.BaseSlots[index1].EquipmentLayer);
-                if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner)
-                    this.hairColor = this.archetype.BaseSlots[index1].Colors[0];
-                else if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Chest && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner)
-                    this.skinColor = this.archetype.BaseSlots[index1].Colors[0];
-                else if (this.archetype.BaseSlots[index1].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Eyes && this.archetype.BaseSlots[index1].EquipmentLayer == EquipmentLayers.Inner && this.archetype.BaseSlots[index1].Colors.Count > 1)
-                    this.eyeColor = this.archetype.BaseSlots[index1].Colors[1];
+                this.umaData.umaRecipe.SetSlot(this.archetype.BaseSlots[i].Index, slotData);
+                this.baseSlots[this.archetype.BaseSlots[i].Index] = new BaseSlotData(this.archetype.BaseSlots[i].EquipmentSlot, this.archetype.BaseSlots[i].Name, this.archetype.BaseSlots[i].Textures, this.archetype.BaseSlots[i].Colors, (int)this.archetype.BaseSlots[i].EquipmentLayer);
+                if (this.archetype.BaseSlots[i].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Head && this.archetype.BaseSlots[i].EquipmentLayer == EquipmentLayers.Inner)
+                    this.hairColor = this.archetype.BaseSlots[i].Colors[0];
+                else if (this.archetype.BaseSlots[i].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Chest && this.archetype.BaseSlots[i].EquipmentLayer == EquipmentLayers.Inner)
+                    this.skinColor = this.archetype.BaseSlots[i].Colors[0];
+                else if (this.archetype.BaseSlots[i].EquipmentSlot == XMLData.Item.EnumEquipmentSlot.Eyes && this.archetype.BaseSlots[i].EquipmentLayer == EquipmentLayers.Inner && this.archetype.BaseSlots[i].Colors.Count > 1)
+                    this.eyeColor = this.archetype.BaseSlots[i].Colors[1];
             }
         }
         if (this.archetype.CanCustomize)
@@ -918,25 +918,25 @@ public class EModelUMA : EModelPlayer
         }
         if (!baseMesh)
         {
-            for (int index2 = 0; index2 < overlays.Length; ++index2)
-                overlays[index2] = this.getOverlayName(overlays[index2]);
+            for (int i = 0; i < overlays.Length; ++i)
+                overlays[i] = this.getOverlayName(overlays[i]);
         }
         // If name is "null" and nothing was ever placed at slotIndex, targetSlot is null here and
         // the OverlayCount access throws.
         SlotData targetSlot = this.umaData.GetSlot(slotIndex);
         if (targetSlot.OverlayCount > 0)
             this.umaData.GetSlot(slotIndex).GetOverlayList().Clear();
-        for (int index2 = 0; index2 < overlays.Length; ++index2)
+        for (int i = 0; i < overlays.Length; ++i)
         {
-            if (this.overlayLibrary.ContainsOverlay(overlays[index2]))
+            if (this.overlayLibrary.ContainsOverlay(overlays[i]))
             {
                 // Color.clear counts as "no colour given", so the overlay keeps its library
                 // default. Overlays whose colour array is shorter than the name array also fall
                 // back to the default.
-                if (index2 < colors.Length && colors[index2] != Color.clear)
-                    targetSlot.AddOverlay(this.overlayLibrary.InstantiateOverlay(overlays[index2], colors[index2]));
+                if (i < colors.Length && colors[i] != Color.clear)
+                    targetSlot.AddOverlay(this.overlayLibrary.InstantiateOverlay(overlays[i], colors[i]));
                 else
-                    targetSlot.AddOverlay(this.overlayLibrary.InstantiateOverlay(overlays[index2]));
+                    targetSlot.AddOverlay(this.overlayLibrary.InstantiateOverlay(overlays[i]));
             }
         }
         // The mesh is rebuilt only when a real mesh was set. A "null" mesh only changes overlays,
