@@ -583,7 +583,7 @@ public class OcclusionManager
                             depthBuffer[x, y] = direction.magnitude;
                             // Records the world point behind this depth cell so PosCache can
                             // return it for later angle tests.
-                            OcclusionIndexerDebug(x, y, rayOrigin + kvp.Value.validPosition);
+                            SetPosCache(x, y, rayOrigin + kvp.Value.validPosition);
                         }
                     }
                 }
@@ -592,7 +592,7 @@ public class OcclusionManager
 
             return blocked;
     }
-    private static void OcclusionIndexerDebug(int x, int y, Vector3 _pos)
+    private static void SetPosCache(int x, int y, Vector3 _pos)
     {
         if (posCache == null)
         {
@@ -773,7 +773,7 @@ public class OcclusionManager
 
                     GetIndex(dd, out xx, out yy);
                     depthBuffer[xx, yy] = dd.magnitude;
-                    OcclusionIndexerDebug(xx, yy, chunk.GetWorldPos().ToVector3());
+                    SetPosCache(xx, yy, chunk.GetWorldPos().ToVector3());
                 }
             }
 

@@ -11,7 +11,7 @@ namespace AudioManager
     /// </summary>
     public class AudioData
     {
-        #region Veriables
+        #region Variables
 
         public string name;
         public int MaxVoices;
